@@ -1,0 +1,8 @@
+namespace ZenreLio.Assets.Manager.Data
+{
+   public enum BucketPriority : int
+   {
+      Urgent,
+      Normal
+   }
+}

@@ -1,0 +1,9 @@
+namespace ZenreLio.Assets.Manager.Data
+{
+   public enum JobPriority : int
+   {
+      Urgent,
+      Normal,
+      Background
+   }
+}

@@ -1,0 +1,9 @@
+namespace ZenreLio.Assets.Manager.Data
+{
+   public enum PartitionType
+   {
+      Managed,
+      Mixed,
+      External
+   }
+}

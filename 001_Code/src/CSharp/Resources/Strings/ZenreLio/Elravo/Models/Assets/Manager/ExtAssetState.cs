@@ -1,0 +1,11 @@
+namespace ZenreLio.Assets.Manager
+{
+   public enum AssetStateEx
+   {
+      Unknown,
+      Pending,
+      Working,
+      Ok,
+      Error,
+   }
+}

@@ -1,0 +1,10 @@
+namespace Elravo.Editor.Scripting
+{
+   public enum RefactoringOperationMode
+   {
+      MoveVariable,
+      RenameVariable,
+      RenameNamespace,
+      BatchRefactor
+   }
+}

@@ -1,0 +1,9 @@
+namespace LIds.ZenreLio.Story.DialogFragment
+{
+	public  static  partial  class  PreviewText
+	{
+		public const  string  Caption = "ZenreLio.Story.DialogFragment.PreviewText.Caption";
+
+	}
+
+}

@@ -1,0 +1,8 @@
+namespace ZenreLio.CustomExport
+{
+    public enum TemplateConstraints
+    {
+        WithNoTemplate = 0,
+        WithSelectedTemplates = 1,
+    }
+}

@@ -1,0 +1,13 @@
+#region Using Directives
+
+
+#endregion
+
+namespace Elravo.Editor.Scripting
+{
+    internal class LastCreatedItem
+    {
+        public ulong ModelId { get; set; }
+        public ulong FlexPanePageId { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace ZenreLio.General.ModelCustomization.Tools
+{
+    public delegate void TraitPropertyChangedEventHandler(object aSender, TraitPropertyChangedEventArgs aArgs);
+}

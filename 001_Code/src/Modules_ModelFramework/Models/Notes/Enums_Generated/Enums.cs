@@ -1,0 +1,9 @@
+namespace ZenreLio.Notes
+{
+    public enum SectionPreviewImageMode
+    {
+        Disabled,
+        Left,
+        Right
+    }
+}

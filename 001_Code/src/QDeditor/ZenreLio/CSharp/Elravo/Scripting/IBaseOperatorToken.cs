@@ -1,0 +1,7 @@
+namespace Elravo.Api.Parsing
+{
+    public interface IBaseOperatorToken
+    {
+        bool Parse(string aText);
+    }
+}

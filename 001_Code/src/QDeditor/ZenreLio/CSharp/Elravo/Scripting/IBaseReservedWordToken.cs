@@ -1,0 +1,7 @@
+namespace Elravo.Api.Parsing
+{
+    public interface IBaseReservedWordToken
+    {
+        bool Parse(string aText);
+    }
+}

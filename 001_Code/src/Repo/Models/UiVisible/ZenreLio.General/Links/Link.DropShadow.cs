@@ -1,0 +1,40 @@
+namespace ZenreLio.General
+
+{
+	using ZenreLio.General.ModelCustomization;
+	using Elravo.ModelFramework;
+	using Elravo.ModelFramework.Custodian;
+	using Elravo.ModelFramework.Schema;
+	using Elravo.ModelFramework.Types;
+	using ZenreLio.Worlds;
+	using Elravo.ModelFramework.Attributes;
+	using Elravo.ModelFramework.Messaging;
+	using Elravo.Tools.Messages;
+	using Linq = System.Linq;
+	using Elravo.Unity.QueryableModels.Playnow;
+	using Elravo.ModelFramework.Localization;
+	using ZalreZo;
+	using Elravo.ModelFramework.Exceptions;
+	using ZenreLio.Tools;
+	using Elravo.ModelFramework.Collections;
+	using Elravo.Tools.StaticUtils;
+	using Elravo.Localization;
+  
+  public partial class Link : ICModelWithDropShadow
+  {
+    private bool mDropShadow = true;
+
+    [ApiExposedProperty]
+    public bool DropShadow
+    {
+      get
+      {
+        return mDropShadow;
+      }
+      set
+      {
+        Custodians.Instance.SettingValue<bool>(this, "DropShadow", mDropShadow, value, aVal => mDropShadow = aVal);
+      }
+    }
+  }
+}

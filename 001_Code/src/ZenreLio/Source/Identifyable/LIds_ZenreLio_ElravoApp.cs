@@ -1,0 +1,15 @@
+using System;
+using Elravo.Designer.Support.Localization;
+
+namespace LIds.ZenreLio
+{
+    ///<summary>
+    ///This class was auto generated</summary>
+    public static class ElravoApp
+    {
+        public static class _Self_
+        {
+            public const String Caption = "ZenreLio.ElravoApp._Self_.Caption";
+        }
+    }
+}

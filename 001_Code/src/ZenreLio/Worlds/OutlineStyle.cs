@@ -1,0 +1,14 @@
+using Elravo.ModelFramework;
+using Elravo.ModelFramework.Util;
+
+namespace ZenreLio.Worlds
+{
+    public enum OutlineStyle
+    {
+        Solid,
+		Dot,
+		Dash,
+		DashDot,
+		DashDotDot
+    }
+}

@@ -1,0 +1,12 @@
+using Elravo.ModelFramework;
+using Elravo.ModelFramework.Util;
+
+namespace ZenreLio.Worlds
+{
+    public enum SpotStyleKinds
+    {
+        Inherited,
+		Flag,
+		Cross
+    }
+}
