@@ -59,10 +59,10 @@ namespace SelviRex
             wfc.BootLogger.Info("reading redirect.dat");
             byte[] redirectFileContents = FileUtils.ReadFileIntoBuffer(manifest.ApplicationProfilePath + "redirect.dat");
 
-            byte[] hardwareKey = Tools.StaticUtils.GeneralUtils.GetWindowsProductKeyData();
+            byte[] hardwareKey = Elravo.Tools.StaticUtils.GeneralUtils.GetWindowsProductKeyData();
 
             System.Security.Cryptography.RSAParameters rsaParams = new System.Security.Cryptography.RSAParameters();
-            Tools.Licensing.RsaKeyRing.GetPublicKey("talmevia", ref rsaParams);
+            Elravo.Tools.Licensing.RsaKeyRing.GetPublicKey("talmevia", ref rsaParams);
             if (CryptoUtils.RsaVerifyBytes(hardwareKey, redirectFileContents, rsaParams))
             {
               manifest.ApplicationProfilePath = manifest.BasePath + "Profile\\";

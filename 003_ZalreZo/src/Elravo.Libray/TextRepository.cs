@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ZalreZo.Manifests;
 using ZalreZo.StaticUtils;
 using ZalreZo.Data;
-using ZalreZo.Desktop;
 using ZalreZo.Localization;
 
 namespace Elravo.Localization

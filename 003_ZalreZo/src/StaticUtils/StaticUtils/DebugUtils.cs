@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Threading;
 using ZalreZo.Data;
-using ZalreZo.Desktop;
 using ZalreZo.Manifests;
 using ZalreZo.Win32;
 

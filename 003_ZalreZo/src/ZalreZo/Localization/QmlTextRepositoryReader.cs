@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Xml;
+using ZalreZo.Localization;
 using ZalreZo.Manifests;
 using ZalreZo.Qml;
 using ZalreZo.StaticUtils;
@@ -166,7 +167,7 @@ namespace Elravo.Localization
                     bool lNewEntry = false;
 
                     string lEntryKey = lEntry.Attributes["Key"];
-                    MultiLanguageText lMLText = mRepository[lEntryKey, null];
+                    MultiLanguageText lMLText = mRepository[lCategoryNS + lEntryKey, null];
                     if (lMLText == null)
                     {
                         lMLText = new MultiLanguageText();

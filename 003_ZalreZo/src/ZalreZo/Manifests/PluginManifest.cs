@@ -1,4 +1,3 @@
-using Elravo.Localization.Properties;
 using ZalreZo;
 using ZalreZo.Manifests;
 

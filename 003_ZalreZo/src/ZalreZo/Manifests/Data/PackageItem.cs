@@ -76,7 +76,7 @@ namespace ZalreZo.Manifests.Data
 
 			if( File.Exists( FullName ) )
 			{
-				Logger.Trace( "  Loading Module: {0}, Version: {1}", FullName, FullName.GetVersionString() );
+				Logger.Trace( "  Loading Module: {0}, Version: {1}", FullName, FileUtils.GetVersionString( FullName ) );
 				mModuleHandle = Kernel32.LoadLibrary( FullName );
 				bool lSuccess = mModuleHandle != IntPtr.Zero;
 				if( true == lSuccess )

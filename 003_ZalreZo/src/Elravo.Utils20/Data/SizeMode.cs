@@ -1,0 +1,11 @@
+namespace ZalreZo.Data
+{
+    /// <summary>
+    /// Unit of a requested size.
+    /// </summary>
+    public enum SizeMode
+    {
+        Pixel,
+        Mm
+    }
+}

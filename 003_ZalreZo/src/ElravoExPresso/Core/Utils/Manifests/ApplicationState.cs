@@ -1,0 +1,12 @@
+namespace ZalreZo.Bootstrapping
+{
+    public enum ApplicationState
+    {
+        Uninitialized,
+        Initializing,
+        Initialized,
+        Deinitializing,
+        Deinitialized,
+        Crashing
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalreZo.Manifests.Data
+{
+    public enum PackageUsage
+    {
+        Mandatory,
+        Optional
+    }
+}
