@@ -23,9 +23,7 @@ namespace ZalreZo.StaticUtils
     public enum CleanupType
     {
         /// <summary>Every entry is kept, empty ones included.</summary>
-        None,
-        /// <summary>Empty entries are dropped.</summary>
-        RemoveEmpty
+        None
     }
 
     public static class StringUtils
@@ -81,9 +79,6 @@ namespace ZalreZo.StaticUtils
 
             if (aTrimming == TrimmingType.EntryWithSpace)
                 lEntries = lEntries.Select(e => e.Trim(sLineBreaks)).ToArray();
-
-            if (aCleanup == CleanupType.RemoveEmpty)
-                lEntries = lEntries.Where(e => e.Length > 0).ToArray();
 
             return lEntries;
         }
