@@ -275,6 +275,7 @@ namespace ZalreZo.Logger
 						mUdpClient.Connect(pRemoteMachine, 8000);
 
 						mMode = LogMode.lmUseUdp;
+						LoggingAvailable = true;
 					}
 					catch { }
 

@@ -72,7 +72,7 @@ namespace ZalreZo.Data
 
     public bool OverlapsWith(TimeRange pRange)
     {
-      return Contains(pRange.Start) || Contains(pRange.End);
+      return Contains(pRange.Start) || Contains(pRange.End) || pRange.Contains(this);
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ namespace ZalreZo.Network
       Timeout = aTimeout;
       Proxy   = CommandLineParams.HasSwitch("noproxy") ? null : WebRequest.GetSystemWebProxy();
       CookieContainer = new CookieContainer();
+      DownloadProgressChanged += delegate { };   // Mono's WebClient calls OnDownloadProgressChanged only for subscribers
     }    
     #endregion Constructors
 
@@ -101,7 +102,7 @@ namespace ZalreZo.Network
     public void DownloadStringAsyncWithTimeout(Uri aUri, object aToken)
     {
       mWaitHandle = new ManualResetEvent(false);
-      ThreadPool.RegisterWaitForSingleObject(mWaitHandle, TimeoutHandler, null, Timeout, true);
+      mHandle = ThreadPool.RegisterWaitForSingleObject(mWaitHandle, TimeoutHandler, null, Timeout, true);
       mUri = aUri;
       DownloadStringAsync(aUri, aToken);
     }

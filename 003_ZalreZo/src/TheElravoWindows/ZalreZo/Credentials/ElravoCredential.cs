@@ -49,7 +49,7 @@ namespace ZalreZo.Credentials
             return new ElravoCredential
                        {
                            TargetKey = CreateTargetKey(aComponent, aUserName, aUrl),
-                           UserName = aComponent
+                           UserName = aUserName
                        };
         }
     }
