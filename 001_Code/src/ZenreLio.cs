@@ -24,8 +24,6 @@ using Elravo.ModelFramework.XmlImporter.XmlImportHandlerArgs;
 using Elravo.ModelFramework.Xml;
 using Elravo.ModelFramework.Xml.Sequences;
 using ZenreLio.General.ModelCustomization;
-using ZenreLio.General.ModelCustomization.HackyWorkaroundTools;
-using ZenreLio.General.ModelCustomization.Helpers;
 using ZenreLio.General.ModelCustomization.Tools;
 using Elravo.Tools.StaticUtils;
 using Elravo.UTF.Numerics;

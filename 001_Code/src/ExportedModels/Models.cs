@@ -17,21 +17,12 @@ using Elravo.Tools.StaticUtils;
 using ZalreZo.Data;
 using ZenreLio.Assets;
 using ZenreLio.Assets.Tools;
-using ZenreLio.Assets.PersistedFeature;
 using ZenreLio.Tools;
 using ZenreLio.Worlds.Tools;
 using Elravo.Books.Models.TextContainer;
 using Elravo.Books.Models.TextContainer.Tools;
 using ZenreLio.General;
 using ZenreLio.General.ModelCustomization;
-using ZenreLio.Metadata;
-using ZenreLio.Metadata.Tools;
-using ZenreLio.Settings;
-using ZenreLio.Settings.Tools;
-using ZenreLio.Statistics;
-using ZenreLio.Statistics.Tools;
-using ZenreLio.TechnicalObject;
-using ZenreLio.TechnicalObject.Tools;
 using Elravo.Treasures.Models.Treasures;
 using Elravo.Treasures.Models.Treasures.Tools;
 using ZenreLio.Worlds;
@@ -193,7 +184,7 @@ namespace ZenreLio.Worlds
 		/// </summary>
 		[ApiExposedProperty()]
 		[AttachedCustodian(typeof(AttachedPreviewImageContainerCustodian))]
-		[ModelDependencyAssetMimeTypeConstraint(FileCategory.Names.image)]
+		[ModelDependencyAssetMimeTypeConstraint(FileCategory.Names.Image)]
 		[ModelDependencyTypeConstraint(typeof(Asset))]
 		public ModelDependency PreviewImageAsset
 		{

@@ -1,4 +1,8 @@
 // Replacement of the maker's framework, written from this project's callers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Microsoft.Win32;
 
 namespace Elravo.Tools.StaticUtils
@@ -12,6 +16,26 @@ namespace Elravo.Tools.StaticUtils
             using (RegistryKey key = root.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
             {
                 return key?.GetValue("DigitalProductId") as byte[];
+            }
+        }
+
+        /// <summary>Version of the entry assembly, "major.minor.build".</summary>
+        public static string GetAppVersionString()
+        {
+            Version vVersion = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version;
+            return vVersion.ToString(3);
+        }
+
+        /// <summary>The types of an assembly that load.</summary>
+        internal static IEnumerable<Type> GetLoadableTypes(Assembly aAssembly)
+        {
+            try
+            {
+                return aAssembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException vException)
+            {
+                return vException.Types.Where(aT => aT != null);
             }
         }
     }

@@ -5,14 +5,10 @@ using Elravo.ModelFramework.Process;
 using Elravo.ModelFramework.Schema;
 using Elravo.ModelFramework.Utils;
 using Elravo.ModelFramework.VersionConversion;
-using ZenreLio.Common;
 using ZenreLio.General.ModelCustomization.Tools;
 using Elravo.NotificationCenter;
 using Elravo.Process.Common;
 using Elravo.Tools.StaticUtils;
-using ZalreZo.StaticObjects.Extensions;
-using ZalreZo.Text;
-using ZenreLio.Process.Modules.BaseTypes.PostProcessor;
 
 namespace ZenreLio.General.ModelCustomization
 {

@@ -6,8 +6,6 @@ using Elravo.Tools.StaticUtils;
 using ZalreZo;
 using ZalreZo.Bootstrapping;
 using ZalreZo.Data;
-using ZalreZo.Obfuscation;
-using ZalreZo.Streaming;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Attributes;
 using Elravo.ModelFramework.Custodian;

@@ -5,7 +5,7 @@ namespace ZenreLio.Assets
   using ModelFramework.Attributes;
   using ModelFramework.Localization;
   using ModelFramework.Schema;
-  using Tools.StaticUtils;
+  using Elravo.Tools.StaticUtils;
 
   /// <summary>
 /// User folder for assets

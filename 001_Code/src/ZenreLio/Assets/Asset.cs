@@ -13,7 +13,7 @@ namespace ZenreLio.Assets
 
     using ModelFramework.Schema;
     using Story.Tools;
-    using Tools.StaticUtils;
+    using Elravo.Tools.StaticUtils;
     using Worlds;
     using Custodian = Elravo.ModelFramework.Custodian;
 

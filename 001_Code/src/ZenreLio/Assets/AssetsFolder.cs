@@ -1,8 +1,8 @@
 namespace ZenreLio.Assets
 {
     using System;
-    using Tools.IDs;
-    using Tools.StaticUtils;
+    using Elravo.Tools.IDs;
+    using Elravo.Tools.StaticUtils;
     using ModelFramework;
     using ModelFramework.Attributes;
     using ModelFramework.Localization;

@@ -7,7 +7,7 @@ namespace ZenreLio.General
   using ModelFramework.Attributes;
   using ModelFramework.Localization;
   using ModelFramework.Schema;
-  using Tools.StaticUtils;
+  using Elravo.Tools.StaticUtils;
   using Custodian = Elravo.ModelFramework.Custodian;
 
   /// <summary>

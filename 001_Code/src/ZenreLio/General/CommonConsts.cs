@@ -29,6 +29,11 @@ namespace ZenreLio.General
     #region Constants
 
     /// <summary>
+    /// Language id under which texts that are not localized are stored (the invariant culture's).
+    /// </summary>
+    public static readonly int sUnlocalizedStringLanguageId = System.Globalization.CultureInfo.InvariantCulture.LCID;
+
+    /// <summary>
     /// Represents referencable types list
     /// </summary>
     public const string ReferenceableTypesFilter =

@@ -65,11 +65,33 @@ namespace ZalreZo.Localization
         /// </summary>
         public string LocalizeString(string aKey, params object[] aArgs)
         {
+            return LocalizeString(aKey, CurrentCulture, aArgs);
+        }
+
+        /// <summary>
+        /// As <see cref="LocalizeString(string, object[])"/>, in the language of aCulture.
+        /// </summary>
+        public string LocalizeString(string aKey, CultureInfo aCulture, params object[] aArgs)
+        {
+            string lText = Lookup(aKey, aCulture);
+            return aArgs == null || aArgs.Length == 0 ? lText : string.Format(aCulture, lText, aArgs);
+        }
+
+        /// <summary>
+        /// The text of aKey in the current language, unformatted (braces stay as they are).
+        /// </summary>
+        public string LocalizeStringNoFormat(string aKey)
+        {
+            return Lookup(aKey, CurrentCulture);
+        }
+
+        private string Lookup(string aKey, CultureInfo aCulture)
+        {
             string lText = null;
             MultiLanguageText lEntry = this[aKey, null];
             if (lEntry != null)
             {
-                LanguageInfo lLanguage = Setup.FindLanguage(CurrentCulture);
+                LanguageInfo lLanguage = Setup.FindLanguage(aCulture);
                 for (int i = 0; lText == null && lLanguage != null && i < Setup.Languages.Count; i++)
                 {
                     lText = lEntry.GetString(lLanguage.LanguageId);
@@ -80,8 +102,7 @@ namespace ZalreZo.Localization
                     lText = lEntry.GetString(Setup.DefaultLanguage.LanguageId);
                 }
             }
-            lText = lText ?? aKey;
-            return aArgs == null || aArgs.Length == 0 ? lText : string.Format(CurrentCulture, lText, aArgs);
+            return lText ?? aKey;
         }
     }
 }

@@ -39,6 +39,52 @@ namespace ZalreZo.Manifests
             return Instance != null ? Instance.Logger : ZalreZo.Logger.Logger.AppLogger;
         }
 
+        /// <summary>
+        /// Dispatcher of the UI thread: the manifest's, else the current thread's.
+        /// </summary>
+        public static Dispatcher GetUiDispatcher()
+        {
+            return Instance != null ? Instance.UiDispatcher : Dispatcher.CurrentDispatcher;
+        }
+
+        /// <summary>
+        /// Runs aFunc on the UI thread; inline on that thread or when not interactive (no dispatcher loop runs).
+        /// </summary>
+        public static T InvokeUiDispatcher<T>(Func<T> aFunc, DispatcherPriority aPriority)
+        {
+            Dispatcher lDispatcher = GetUiDispatcher();
+            if (!IsUiLoopRunning || lDispatcher.CheckAccess())
+                return aFunc();
+
+            return (T)lDispatcher.Invoke(aPriority, aFunc);
+        }
+
+        /// <summary>
+        /// Queues aAction on the UI thread; runs it inline when not interactive (no dispatcher loop runs).
+        /// </summary>
+        public static void BeginInvokeUiDispatcher(Action aAction, DispatcherPriority aPriority)
+        {
+            if (!IsUiLoopRunning)
+                aAction();
+            else
+                GetUiDispatcher().BeginInvoke(aPriority, aAction);
+        }
+
+        /// <summary>
+        /// Logs the exception and ends the process.
+        /// </summary>
+        public static void FatalExit(Exception aException)
+        {
+            GetLogger().DumpException(aException, "Fatal error");
+            Console.Error.WriteLine(aException);
+            Environment.Exit(1);
+        }
+
+        private static bool IsUiLoopRunning
+        {
+            get { return Instance != null && Instance.IsInteractive; }
+        }
+
         #region Identity and paths
 
         public ManifestLauncherBase Launcher { get; set; }

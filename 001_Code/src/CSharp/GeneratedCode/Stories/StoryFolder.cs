@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Attributes;

@@ -63,7 +63,7 @@ namespace ZenreLio.Journeys.Tools
                 case JourneyPointTypes.Pin:
                 case JourneyPointTypes.FlowConnectionSelection:
                 case JourneyPointTypes.DialogueConnectionSelection:
-                    lPlayerText = Editor.Scripting.ScriptingManager.Instance.LocalizePinDisplayName(aJourneyPoint.ModelReference);
+                    lPlayerText = Elravo.Editor.Scripting.ScriptingManager.Instance.LocalizePinDisplayName(aJourneyPoint.ModelReference);
                     break;
             }
 

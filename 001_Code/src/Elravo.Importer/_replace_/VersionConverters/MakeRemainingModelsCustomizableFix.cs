@@ -1,7 +1,6 @@
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.CSharp;
 using Elravo.ModelFramework.Schema;
-using Elravo.ModelFramework.Serialization.ConverterContext;
 using Elravo.ModelFramework.Utils;
 using ZenreLio.Assets;
 using ZenreLio.Worlds;
@@ -9,7 +8,6 @@ using ZenreLio.Story;
 using Elravo.Tools.StaticUtils;
 using ZalreZo.StaticUtils;
 using Elravo.ModelFramework.Events;
-using System.Reflection;
 using Elravo.ModelFramework.CSharp.BuilderTemplates;
 using Elravo.ModelFramework.Utils.EventArgs;
 using Elravo.ModelFramework.VersionConversion;
@@ -17,7 +15,6 @@ using System.Collections.Generic;
 using ZalreZo.Data;
 using Elravo.ModelFramework.Attributes;
 using System;
-using ZenreLio.General.ModelCustomization.CModelFeatures;
 
 namespace ZenreLio.General.ModelCustomization.VersionConverters
 {

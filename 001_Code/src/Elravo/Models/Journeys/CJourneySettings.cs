@@ -6,8 +6,6 @@ using Elravo.ModelFramework.Types;
 using ZenreLio.Assets;
 using Elravo.Tools.IDs;
 using Elravo.Tools.StaticUtils;
-using ZalreZo.EnumHelper;
-using ZalreZo.ReferenceHandling;
 
 namespace ZenreLio.Journeys {
     public class CJourneySettings

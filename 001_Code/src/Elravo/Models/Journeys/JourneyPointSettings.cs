@@ -10,8 +10,6 @@ using Elravo.ModelFramework.Types;
 using ZenreLio.Assets;
 using Elravo.Tools.IDs;
 using Elravo.Tools.StaticUtils;
-using ZalreZo.EnumHelper;
-using ZalreZo.ReferenceHandling;
 
 #pragma warning disable 168
 
@@ -54,8 +52,8 @@ namespace ZenreLio.Journeys {
         private static  ModelFramework.Schema.IClassSchema               sClassSchema                      = null;             
         [TransientModelProperty] public          ModelFramework.Schema.IInterfaceSchema           JourneyPointSettingsInterfaceSchema { get { return sJourneyPointSettingsInterfaceSchema; } }
         private static  ModelFramework.Schema.IInterfaceSchema           sJourneyPointSettingsInterfaceSchema = null;             
-        [TransientModelProperty] public override Tools.StaticUtils.TypeInfo                    TypeInfo                         { get { return sTypeInfo; } }
-        [TransientModelProperty] public static   Tools.StaticUtils.TypeInfo                    StaticTypeInfo                   { get { return sTypeInfo; } }
-        private static readonly Tools.StaticUtils.TypeInfo            sTypeInfo                         = Tools.StaticUtils.TypeInfoManager.GetTypeInfo(typeof(JourneyPointSettings));
+        [TransientModelProperty] public override Elravo.Tools.StaticUtils.TypeInfo                    TypeInfo                         { get { return sTypeInfo; } }
+        [TransientModelProperty] public static   Elravo.Tools.StaticUtils.TypeInfo                    StaticTypeInfo                   { get { return sTypeInfo; } }
+        private static readonly Elravo.Tools.StaticUtils.TypeInfo            sTypeInfo                         = Elravo.Tools.StaticUtils.TypeInfoManager.GetTypeInfo(typeof(JourneyPointSettings));
     }
 }

@@ -10,8 +10,6 @@ using Elravo.ModelFramework.Types;
 using ZenreLio.Assets;
 using Elravo.Tools.IDs;
 using Elravo.Tools.StaticUtils;
-using ZalreZo.EnumHelper;
-using ZalreZo.ReferenceHandling;
 
 namespace ZenreLio.Journeys {
     [Version((UInt16) 2)]
@@ -25,8 +23,8 @@ namespace ZenreLio.Journeys {
         private static  ModelFramework.Schema.IClassSchema               sClassSchema                     = null;             
         [TransientModelProperty] public          ModelFramework.Schema.IInterfaceSchema           JourneySettingsInterfaceSchema { get { return sJourneySettingsInterfaceSchema; } }
         private static  ModelFramework.Schema.IInterfaceSchema           sJourneySettingsInterfaceSchema = null;             
-        [TransientModelProperty] public override Tools.StaticUtils.TypeInfo                    TypeInfo                        { get { return sTypeInfo; } }
-        [TransientModelProperty] public static   Tools.StaticUtils.TypeInfo                    StaticTypeInfo                  { get { return sTypeInfo; } }
-        private static readonly Tools.StaticUtils.TypeInfo            sTypeInfo                        = Tools.StaticUtils.TypeInfoManager.GetTypeInfo(typeof(JourneySettings));
+        [TransientModelProperty] public override Elravo.Tools.StaticUtils.TypeInfo                    TypeInfo                        { get { return sTypeInfo; } }
+        [TransientModelProperty] public static   Elravo.Tools.StaticUtils.TypeInfo                    StaticTypeInfo                  { get { return sTypeInfo; } }
+        private static readonly Elravo.Tools.StaticUtils.TypeInfo            sTypeInfo                        = Elravo.Tools.StaticUtils.TypeInfoManager.GetTypeInfo(typeof(JourneySettings));
     }
 }

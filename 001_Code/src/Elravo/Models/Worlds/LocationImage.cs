@@ -11,7 +11,6 @@ namespace ZenreLio.Worlds
     using Elravo.ModelFramework.Utils;
     using ZenreLio.Assets;
     using ZenreLio.Assets.Tools;
-    using ZenreLio.Attributes;
     using ZenreLio.General.ModelCustomization;
     using ZenreLio.Tools;
     using ZenreLio.Worlds.Tools;
@@ -23,6 +22,7 @@ namespace ZenreLio.Worlds
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Media;
+    using Color = Elravo.ModelFramework.Types.Color;
     
     /// <summary>
     ///     LocationImage

@@ -6,7 +6,6 @@ using ZenreLio.General.ModelCustomization.Tools;
 using Elravo.Tools.IDs;
 using Elravo.Tools.StaticUtils;
 using ZalreZo.Data;
-using ZalreZo.Text;
 
 namespace ZenreLio.General.ModelCustomization
 {

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using System.Reflection;
 using System.Security.Permissions;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Attributes;

@@ -17,8 +17,6 @@ using Elravo.ModelFramework.XmlImporter.Utils;
 using Elravo.ModelFramework.XmlImporter.XmlImportHandlerArgs;
 using Elravo.ModelFramework.Xml;
 using Elravo.ModelFramework.Xml.Sequences;
-using ZenreLio.General.ModelCustomization.HackyWorkaroundTools;
-using ZenreLio.General.ModelCustomization.Helpers;
 using ZenreLio.General.ModelCustomization.Tools;
 
 namespace ZenreLio.General.ModelCustomization

@@ -10,7 +10,7 @@ using ZalreZo.Manifests;
 using ZalreZo.StaticUtils;
 using Elravo.Tools.StaticUtils;
 using System.Windows;
-using Elravo.ModelFramework.CDiagramItem;
+using static Elravo.ModelFramework.CDiagramItem;
 
 
 namespace ZenreLio.General.ModelCustomization.Tools

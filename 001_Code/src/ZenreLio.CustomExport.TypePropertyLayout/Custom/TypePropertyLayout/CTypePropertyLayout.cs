@@ -3,8 +3,6 @@ using Elravo.ModelFramework.Attributes;
 using Elravo.ModelFramework.Custodian;
 using Elravo.ModelFramework.Schema;
 using Elravo.Tools.StaticUtils;
-using ZenreLio.Manifest;
-using ZenreLio.Experimental.Schema;
 
 namespace ZenreLio.CustomExport
 {

@@ -8,6 +8,7 @@ using Elravo.ModelFramework.Schema;
 using Elravo.ModelFramework.Events;
 using Elravo.ModelFramework.Utils;
 using Elravo.LayeredTraits;
+using ZalreZo.Bootstrapping;
 
 namespace ZenreLio.General.ModelCustomization
 {

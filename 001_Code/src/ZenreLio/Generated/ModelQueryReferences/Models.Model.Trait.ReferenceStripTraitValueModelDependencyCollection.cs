@@ -22,7 +22,7 @@ namespace ZenreLio.General.ModelCustomization {
             this.mModelDependencies = new global::Elravo.ModelFramework.CustodianObservableModelDependencyList(this, "ModelDependencies");
         }
         
-        [global::Elravo.ModelFramework.Attributes.AttachedCustodian(typeof(TraitOverrideValueModelCustodian))]
+        [global::Elravo.ModelFramework.Attributes.AttachedCustodian(typeof(Tools.TraitOverrideValueModelCustodian))]
         [ModelDependencyReferenceableTypesConstraint()]
         public global::Elravo.ModelFramework.CustodianObservableModelDependencyList ModelDependencies {
             get {
@@ -75,7 +75,7 @@ namespace ZenreLio.General.ModelCustomization {
         
         public const string ModelDependenciesProperty = "ModelDependencies";
         
-        public static PropertySchema GetProperty(global::Elravo.ModelFramework.BaseModel aModel) {
+        public static global::Elravo.ModelFramework.Schema.PropertySchema GetProperty(global::Elravo.ModelFramework.BaseModel aModel) {
             ICReferenceStripTraitValueModelDependencyCollection tCIReferenceStripTraitValueModelDependencyCollection = (aModel as ICReferenceStripTraitValueModelDependencyCollection);
             if ((tCIReferenceStripTraitValueModelDependencyCollection == null)) {
                 return null;

@@ -1,5 +1,4 @@
 using System;
-using Elravo.Designer.Support.Localization;
 
 namespace LIds.Elravo.AssetManager
 {

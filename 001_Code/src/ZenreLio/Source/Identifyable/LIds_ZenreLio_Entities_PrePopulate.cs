@@ -1,4 +1,3 @@
-using Elravo.Designer.Support.Localization;
 
 namespace LIds.ZenreLio.Entities.PrePopulate {
     ///<summary>

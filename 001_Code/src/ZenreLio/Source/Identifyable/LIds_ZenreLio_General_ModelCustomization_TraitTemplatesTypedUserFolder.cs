@@ -1,4 +1,3 @@
-using Elravo.Designer.Support.Localization;
 
 namespace LIds.ZenreLio.General.ModelCustomization.TraitTemplatesTypedUserFolder {
     ///<summary>

@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Windows;
 using Elravo.ModelFramework.Dependencies;
 using Elravo.ModelFramework.DevelopmentSupport.Dcnf;

@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Windows;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Dependencies;

@@ -2,7 +2,6 @@ using Elravo.ModelFramework;
 using Elravo.ModelFramework.VersionConversion;
 using Elravo.ModelFramework.VersionConversion.Actions;
 using Elravo.Tools.StaticUtils;
-using Elravo.ModelFramework.Serialization.ConverterContext;
 using System.Collections.Generic;
 
 namespace ZenreLio.Journeys.VersionConverters

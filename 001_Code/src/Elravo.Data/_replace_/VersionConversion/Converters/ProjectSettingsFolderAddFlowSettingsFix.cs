@@ -4,7 +4,6 @@ using Elravo.ModelFramework.VersionConversion;
 using ZenreLio.General.ProjectSettings;
 using Elravo.Tools.StaticUtils;
 using ZenreLio.Tools;
-using global::Elravo.ModelFramework.Serialization.ConverterContext;
 
 namespace ZenreLio.General.VersionConverters
 {

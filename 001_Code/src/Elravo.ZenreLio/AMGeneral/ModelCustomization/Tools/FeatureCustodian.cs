@@ -63,7 +63,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                     var aNewValueString = CustodianHelpers.EnsureValidModelName(aNewValue as string ?? String.Empty, featureBlueprint, true);
                     aNewValue = (TValueType)(object)aNewValueString;
 
-                    if (featureBlueprint.DisplayNameEditState == DisplayNameEditStates.RuntimeChange)
+                    if (featureBlueprint.DisplayNameEditState == CDiagramItem.DisplayNameEditStates.RuntimeChange)
                     {
                         var validTechnicalName = CustodianHelpers.MakeValidTechnicalIdentifier(aNewValueString);
                         if (!String.IsNullOrEmpty(validTechnicalName))
@@ -72,7 +72,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                         }
                     }
 
-                    featureBlueprint.DisplayNameEditState = DisplayNameEditStates.Default;
+                    featureBlueprint.DisplayNameEditState = CDiagramItem.DisplayNameEditStates.Default;
 
                     FeatureBlueprint lockedFeature = TraitManager.Instance.CurrentlyLockedModel as FeatureBlueprint;
 

@@ -14,7 +14,6 @@ using Elravo.Tools.StaticUtils;
 using Elravo.Tools.Exceptions;
 using Elravo.Tools.GeneratorFramework;
 
-using ZenreLio.Journeys.VersionConverters;
 namespace ZenreLio.Journeys
 {
 	public class CJourney

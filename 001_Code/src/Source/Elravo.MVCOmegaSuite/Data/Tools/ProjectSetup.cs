@@ -14,7 +14,6 @@ using ZenreLio.Entities;
 using ZenreLio.Assets;
 using ZenreLio.Journeys;
 using ZenreLio.General.ProjectSettings;
-using ZenreLio.General.SortingHelper;
 using ZenreLio.Scripting;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;

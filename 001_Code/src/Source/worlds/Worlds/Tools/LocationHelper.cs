@@ -11,8 +11,8 @@ namespace ZenreLio.Worlds.Tools
 	using Elravo.ModelFramework;
 	using Elravo.ModelFramework.ComputedObservableCollections;
 	using Elravo.ModelFramework.ComputedObservableCollections.VisitorHelpers;
-	using Elravo.ModelFramework.CSelectability;
-	using Elravo.ModelFramework.CVisibility;
+	using static Elravo.ModelFramework.CSelectability;
+	using static Elravo.ModelFramework.CVisibility;
 	using Elravo.ModelFramework.InportantModelFrameworkObjects;
 	using Elravo.ModelFramework.Locking;
 	using Elravo.ModelFramework.Types;

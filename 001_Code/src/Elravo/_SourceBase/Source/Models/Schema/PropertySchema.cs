@@ -1,7 +1,6 @@
 using System.Reflection;
 using Elravo.Wpf.Framework.Schema;
 using System.Security.Policy;
-using ZalreZo.BaseModelExtentionMethods;
 
 namespace ZenreLio.Schema
 {

@@ -2,8 +2,6 @@ namespace ZenreLio.Journeys
 {
 	using System.Windows;
 	using Elravo.ModelFramework;
-	using ZenreLio.Journeys.ConditionValueDescriptions;
-	using ZenreLio.Journeys.MethodReturnValueInfo;
 	using Elravo.ModelFramework.Expressions;
 	using Elravo.ModelFramework.Schema;
 	using Elravo.ModelFramework.Serialization;

@@ -9,8 +9,6 @@ using Elravo.ModelFramework.Events;
 using Elravo.ModelFramework.Schema;
 using Elravo.ModelFramework.Utils;
 using ZenreLio.General.ModelCustomization.Tools;
-using ZenreLio.Queries;
-using ZenreLio.Story.Expression;
 using Elravo.Tools.IDs;
 using ZalreZo.Bootstrapping;
 using Elravo.Tools.StaticUtils;

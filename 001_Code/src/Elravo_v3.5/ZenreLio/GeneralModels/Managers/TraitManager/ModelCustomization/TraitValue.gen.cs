@@ -13,7 +13,6 @@ using ZalreZo.Bootstrapping;
 
 namespace ZenreLio.General.ModelCustomization
 {
-    using ZenreLio.GeneralModels.TextManager.Localization;
     using ZenreLio.General.ModelCustomization.Tools;
     using Elravo.ModelFramework;
     using Elravo.ModelFramework.Attributes;

@@ -11,11 +11,7 @@ using Elravo.ModelFramework.Schema;
 using Elravo.ModelFramework.SchemaSerialization.Converter;
 using ZenreLio.Assets;
 using ZenreLio.Assets.Tools;
-using ZenreLio.Data;
-using ZenreLio.Data.Tools;
 using ZenreLio.Journeys;
-using ZenreLio.LanguageEngine;
-using ZenreLio.Localization;
 using Elravo.Tools.StaticUtils;
 
 #endregion

@@ -66,7 +66,7 @@ namespace ZenreLio.Scripting {
 			var lModel = aTargetObject as IModelWithScriptingName;
 			if( lModel != null && aPropertyName == "ScriptingName" && !( aTargetObject is NamespaceSnapshot ) && !( aTargetObject is VariableSnapshot ) ) {
 				var lNewValue = aNewValue as string;
-				Editor.Scripting.ScriptingManager.EnsureValidScriptingName( lNewValue, lModel, true );
+				Elravo.Editor.Scripting.ScriptingManager.EnsureValidScriptingName( lNewValue, lModel, true );
 				var lNamespace = aTargetObject as Namespace;
 				if( lNamespace != null ) {
 					var lChangedNamespaces = new List<Namespace> { lNamespace };
@@ -124,7 +124,7 @@ namespace ZenreLio.Scripting {
 
 		public void SetValue<TValueType>( INotifyPropertyChanged aTargetObject, string aPropertyName, string aParentPropertyName, TValueType aOldValue, TValueType aNewValue, CustodianPropertyFlag aFlags ) {
 			if( Custodians.Instance.CustodianState != CustodianStates.Unchaining && aPropertyName=="BuiltInScriptSupport" && !aOldValue.Equals( aNewValue ) ) {
-				Editor.Scripting.ScriptingManager.Instance.FireBuiltInScriptSupportChanged();
+				Elravo.Editor.Scripting.ScriptingManager.Instance.FireBuiltInScriptSupportChanged();
 			}
 		}
 

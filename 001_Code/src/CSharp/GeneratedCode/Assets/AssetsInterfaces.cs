@@ -1,0 +1,5 @@
+namespace ZenreLio.Assets
+{
+    public interface IAsset : ICAsset { }
+    public interface IAssetsFolder { }
+}

@@ -1,0 +1,10 @@
+namespace ZenreLio.CustomExport
+{
+    public interface IRuleSet : ICRuleSetModel, ICPackages { }
+    public interface IPackage : ICPackageModel, ICTypeSelection { }
+    public interface IObjectDataLayout : ICObjectDataLayout, ICTypeLayouts, ICTypeSelection { }
+    public interface IRuleSetsFolder : ICRuleSetsFolder { }
+    public interface ITypeLayout : ICTypeLayout { }
+    public interface IModelWithTypePropertyLayouts : ICTypePropertyLayouts { }
+    public interface ITypePropertyLayout : ICTypePropertyLayout { }
+}

@@ -1,0 +1,5 @@
+namespace ZenreLio.General.ProjectSettings
+{
+    public interface IProjectSettings { }
+    public interface IProjectSettingsGeneral : ICProjectSettingsGeneral, IProjectSettings { }
+}

@@ -1,0 +1,185 @@
+// Replacement of the maker's framework, written from this project's callers: the maker namespaces the project only imports (a namespace is visible to other assemblies only through a type in it).
+
+namespace Elravo.ModelFramework
+{
+    namespace Aggregation.OwnerStrategy { class NsAnchor { } }
+    namespace CSharp { class NsAnchor { } }
+    namespace CSharp.BuilderTemplates { class NsAnchor { } }
+    namespace ChildrenSync { class NsAnchor { } }
+    namespace Collections { class NsAnchor { } }
+    namespace Collision { class NsAnchor { } }
+    namespace Commands { class NsAnchor { } }
+    namespace ComputedObservableCollections.VisitorHelpers { class NsAnchor { } }
+    namespace Converters { class NsAnchor { } }
+    namespace Custodian.ChangeObjects { class NsAnchor { } }
+    namespace Data { class NsAnchor { } }
+    namespace DataAccess { class NsAnchor { } }
+    namespace Dependencies { class NsAnchor { } }
+    namespace DependencyTracking.DependencyTracker { class NsAnchor { } }
+    namespace DependencyTracking.DependencyTransactions { class NsAnchor { } }
+    namespace Descriptors { class NsAnchor { } }
+    namespace DevelopmentSupport.Dcnf { class NsAnchor { } }
+    namespace Diagnostics { class NsAnchor { } }
+    namespace Diagramming { class NsAnchor { } }
+    namespace Diff { class NsAnchor { } }
+    namespace Diff.Operations { class NsAnchor { } }
+    namespace DisplayFilter { class NsAnchor { } }
+    namespace Enums.Binaries { class NsAnchor { } }
+    namespace Exceptions { class NsAnchor { } }
+    namespace Expressions { class NsAnchor { } }
+    namespace Expressions.Strings { class NsAnchor { } }
+    namespace ExpressoEngine { class NsAnchor { } }
+    namespace Extensions { class NsAnchor { } }
+    namespace FactoryHelpers { class NsAnchor { } }
+    namespace Filter { class NsAnchor { } }
+    namespace Generation { class NsAnchor { } }
+    namespace Guards { class NsAnchor { } }
+    namespace IO { class NsAnchor { } }
+    namespace Impl { class NsAnchor { } }
+    namespace InportantModelFrameworkObjects { class NsAnchor { } }
+    namespace InteractionTools { class NsAnchor { } }
+    namespace Interactivity { class NsAnchor { } }
+    namespace Interfaces { class NsAnchor { } }
+    namespace Internals { class NsAnchor { } }
+    namespace Lazy { class NsAnchor { } }
+    namespace Legacies { class NsAnchor { } }
+    namespace LogRecording { class NsAnchor { } }
+    namespace Messaging { class NsAnchor { } }
+    namespace ModelLoading { class NsAnchor { } }
+    namespace Models.Asset { class NsAnchor { } }
+    namespace Models.Asset.Image { class NsAnchor { } }
+    namespace Models.Asset.Locale { class NsAnchor { } }
+    namespace Models.Asset.LocalizationMapping { class NsAnchor { } }
+    namespace Models.Asset.Localizer { class NsAnchor { } }
+    namespace Models.Asset.Script { class NsAnchor { } }
+    namespace Models.Asset.Sound { class NsAnchor { } }
+    namespace Models.Asset.Source { class NsAnchor { } }
+    namespace Models.Asset.Text { class NsAnchor { } }
+    namespace Models.Asset.Translation { class NsAnchor { } }
+    namespace Models.Asset.Translation.Action { class NsAnchor { } }
+    namespace Models.Asset.Translation.SourceTrait { class NsAnchor { } }
+    namespace Models.Asset.Translation.Trait { class NsAnchor { } }
+    namespace Models.Common { class NsAnchor { } }
+    namespace Modified { class NsAnchor { } }
+    namespace Multilinking { class NsAnchor { } }
+    namespace Name { class NsAnchor { } }
+    namespace ObjectRefProxies { class NsAnchor { } }
+    namespace Objects { class NsAnchor { } }
+    namespace Operations { class NsAnchor { } }
+    namespace Partitions { class NsAnchor { } }
+    namespace Process { class NsAnchor { } }
+    namespace Reports { class NsAnchor { } }
+    namespace SchemaSerialization.Converter { class NsAnchor { } }
+    namespace Serialization.Encoders { class NsAnchor { } }
+    namespace Serialization.Json { class NsAnchor { } }
+    namespace Settings { class NsAnchor { } }
+    namespace Tap { class NsAnchor { } }
+    namespace Tools { class NsAnchor { } }
+    namespace Transactions { class NsAnchor { } }
+    namespace Util { class NsAnchor { } }
+    namespace Utils.CData { class NsAnchor { } }
+    namespace Utils.EventArgs { class NsAnchor { } }
+    namespace Validation { class NsAnchor { } }
+    namespace Validation.Validators { class NsAnchor { } }
+    namespace VersionConversion.Actions { class NsAnchor { } }
+    namespace VersionConversion.Util { class NsAnchor { } }
+    namespace ViewAttributes { class NsAnchor { } }
+    namespace ViewModels { class NsAnchor { } }
+    namespace Views { class NsAnchor { } }
+    namespace Web.Remoting { class NsAnchor { } }
+    namespace Xml { class NsAnchor { } }
+    namespace Xml.Adapters { class NsAnchor { } }
+    namespace Xml.Sequences { class NsAnchor { } }
+    namespace XmlImporter { class NsAnchor { } }
+    namespace XmlImporter.Utils { class NsAnchor { } }
+    namespace XmlImporter.XmlImportHandlerArgs { class NsAnchor { } }
+}
+
+namespace Elravo.Wpf.Framework
+{
+    namespace Behaviors.ScrollToCenter { class NsAnchor { } }
+    namespace Commands.General { class NsAnchor { } }
+    namespace Core { class NsAnchor { } }
+    namespace Diagram.Model { class NsAnchor { } }
+    namespace Diagram.Serialization.Converter { class NsAnchor { } }
+    namespace Diagram.Serialization.Writer { class NsAnchor { } }
+    namespace Graph.Custodians { class NsAnchor { } }
+    namespace Graph.Interfaces.SettingsTypes { class NsAnchor { } }
+    namespace Localization { class NsAnchor { } }
+    namespace MultiThreading { class NsAnchor { } }
+    namespace RulesEngine { class NsAnchor { } }
+    namespace Serialization { class NsAnchor { } }
+    namespace Tool { class NsAnchor { } }
+    namespace Utils { class NsAnchor { } }
+}
+
+namespace Elravo.ModelsEx
+{
+    namespace General { class NsAnchor { } }
+    namespace General.Display { class NsAnchor { } }
+    namespace General.ElravoObject.ContentTypes { class NsAnchor { } }
+    namespace ModelCustomization.BoardContent { class NsAnchor { } }
+    namespace ModelCustomization.Features { class NsAnchor { } }
+    namespace ModelCustomization.Fields { class NsAnchor { } }
+    namespace ModelCustomization.Models { class NsAnchor { } }
+    namespace ModelCustomization.Traits { class NsAnchor { } }
+    namespace Orders { class NsAnchor { } }
+    namespace Packager { class NsAnchor { } }
+    namespace Packager.Legacy { class NsAnchor { } }
+    namespace ProjectPartitioning { class NsAnchor { } }
+    namespace Utils { class NsAnchor { } }
+}
+
+namespace Elravo
+{
+    namespace AccessCSAPIMT { class NsAnchor { } }
+    namespace Books.Models.TextContainer { class NsAnchor { } }
+    namespace Books.Models.TextContainer.Tools { class NsAnchor { } }
+    namespace Core { class NsAnchor { } }
+    namespace Data { class NsAnchor { } }
+    namespace Designer.Support.Localization { class NsAnchor { } }
+    namespace Diagnostics { class NsAnchor { } }
+    namespace ElravoDbSchemaModel.Schema { class NsAnchor { } }
+    namespace LayeredTraits { class NsAnchor { } }
+    namespace Model { class NsAnchor { } }
+    namespace Model.Serialization { class NsAnchor { } }
+    namespace NotificationCenter { class NsAnchor { } }
+    namespace Process.Common { class NsAnchor { } }
+    namespace PublicApiTypes { class NsAnchor { } }
+    namespace ResourceManagement { class NsAnchor { } }
+    namespace Serialization { class NsAnchor { } }
+    namespace SourceControl { class NsAnchor { } }
+    namespace SourceControlManager { class NsAnchor { } }
+    namespace SourceControlManager.AccessCSAPIMT { class NsAnchor { } }
+    namespace SourceControlManager.ConflictResolution { class NsAnchor { } }
+    namespace SourceControlManager.Logging { class NsAnchor { } }
+    namespace SourceControlManager.Model { class NsAnchor { } }
+    namespace Support { class NsAnchor { } }
+    namespace Support.Logging { class NsAnchor { } }
+    namespace Support.Reflection { class NsAnchor { } }
+    namespace Support.Utils { class NsAnchor { } }
+    namespace Tools { class NsAnchor { } }
+    namespace Tools.Building { class NsAnchor { } }
+    namespace Tools.Exceptions { class NsAnchor { } }
+    namespace Tools.GeneratorFramework { class NsAnchor { } }
+    namespace Tools.GlobalContextEx { class NsAnchor { } }
+    namespace Tools.Messages { class NsAnchor { } }
+    namespace Tools.OSAbstraction { class NsAnchor { } }
+    namespace Tools.Utils { class NsAnchor { } }
+    namespace Treasures.Models.Treasures { class NsAnchor { } }
+    namespace Treasures.Models.Treasures.Tools { class NsAnchor { } }
+    namespace UTF.Numerics { class NsAnchor { } }
+    namespace Umbrella.DataExchange { class NsAnchor { } }
+    namespace Umbrella.DataExchange.XmlExchange { class NsAnchor { } }
+    namespace Unity.Interfaces { class NsAnchor { } }
+    namespace Unity.QueryableModels.Playnow { class NsAnchor { } }
+    namespace UtilPac.Type { class NsAnchor { } }
+    namespace UtilPac.Types { class NsAnchor { } }
+    namespace Works.SourceControl { class NsAnchor { } }
+    namespace Works.SourceControl.AWSClient { class NsAnchor { } }
+    namespace WpfFramework { class NsAnchor { } }
+    namespace WpfFramework.Dialogs.Generic { class NsAnchor { } }
+    namespace WpfFramework.Dialogs.Specific { class NsAnchor { } }
+    namespace WpfFramework.Plugins { class NsAnchor { } }
+    namespace WpfFramework.Tools { class NsAnchor { } }
+}
