@@ -35,7 +35,7 @@ namespace ZenreLio.General.ModelCustomization
   /// Instances of FeatureBlueprint can be used as features for ModelTemplates. They are toplevel models.
   /// </summary>
   [ClassId((ushort)32)]
-  public class FeatureBlueprint : FeatureBase, ZenreLio.General.ModelCustomization.IFeatureBlueprint
+  public class FeatureBlueprint : FeatureBase, ZenreLio.General.ModelCustomization.IFeatureBlueprint, global::Elravo.ModelFramework.Localization.ICLocalizedStrings
   {
     /// <inheritdoc cref="DisplayName" /> 
     [LocalizedStringModelProperty()]

@@ -846,7 +846,7 @@ namespace ZenreLio.Worlds
           "DropShadow",
           mDropShadow,
           value,
-          aVal => mDropShadow = value,
+          aVal => mDropShadow = aVal,
           CustodianPropertyFlag.None
         );
       }

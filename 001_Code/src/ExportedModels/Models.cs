@@ -459,7 +459,7 @@ namespace ZenreLio.Worlds
 					"DropShadow",
 					mDropShadow,
 					value,
-					(aVal) => { mDropShadow = value; },
+					(aVal) => { mDropShadow = aVal; },
 					CustodianPropertyFlag.None);
 			}
 		}
@@ -630,6 +630,7 @@ namespace ZenreLio.Worlds.Tools
 			vNewLocation.DropShadowForSpot = vSettings.DropShadowForSpot;
 			vNewLocation.DropShadowForZone = vSettings.DropShadowForZone;
 			vNewLocation.DropShadowForPath = vSettings.DropShadowForPath;
+			vNewLocation.DropShadowForText = vSettings.DropShadowForText;
 		}
 		
 	}

@@ -6,6 +6,7 @@ namespace ZenreLio.Worlds
         public Location()
         {
             this.mChildren = new Elravo.ModelFramework.CustodianObservableModelList<Elravo.ModelFramework.HierarchicalModel>(this, "Children");
+            this.mAttachments = new Elravo.ModelFramework.CustodianObservableModelDependencyList(this, "Attachments");
             return;
         }
         

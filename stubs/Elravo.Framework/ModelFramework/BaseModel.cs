@@ -17,6 +17,7 @@ namespace Elravo.ModelFramework
     {
         private ulong mId;
         private string mDisplayName = string.Empty;
+        private static readonly ModelReference<ProjPartitionModel> sNoPartition = new ModelReference<ProjPartitionModel>();
         private ModelReference<ProjPartitionModel> mProjectPartition;
         protected bool mDisposed;
 
@@ -112,7 +113,7 @@ namespace Elravo.ModelFramework
 
         public virtual ModelReference<ProjPartitionModel> ProjectPartition
         {
-            get { return mProjectPartition ?? (this as HierarchicalModel)?.Parent?.ProjectPartition; }
+            get { return mProjectPartition ?? (this as HierarchicalModel)?.Parent?.ProjectPartition ?? sNoPartition; }
             set
             {
                 Custodians.Instance.SettingValue(this, "ProjectPartition", mProjectPartition, value, aVal =>

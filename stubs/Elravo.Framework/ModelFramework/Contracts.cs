@@ -153,7 +153,7 @@ namespace Elravo.ModelFramework
         string OptTechnicalName { get; set; }
     }
 
-    public interface IModelWithPreviewImage
+    public interface IModelWithPreviewImage : IBusinessModel
     {
         ModelDependency PreviewImageAsset { get; set; }
         Rect PreviewImageViewBox { get; set; }

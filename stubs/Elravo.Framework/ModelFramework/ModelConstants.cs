@@ -5,11 +5,11 @@ namespace Elravo.ModelFramework
 {
     public static class CDiagramItem
     {
-        /// <summary>Edit state of a display name: 0 = not yet edited by the user.</summary>
+        /// <summary>Edit state of a display name: 0 = not yet edited (custodians derive the technical name), 1 = named (they stop).</summary>
         public enum DisplayNameEditStates
         {
-            New = 0, RuntimeChange = 0, ChangedFromApp = 0, Default = 0,
-            HasBeenEdited = 1, Done = 1, Unlocked = 1, Ready = 1, Live = 1, Finished = 1
+            New = 0, RuntimeChange = 0, ChangedFromApp = 0,
+            HasBeenEdited = 1, Done = 1, Unlocked = 1, Ready = 1, Live = 1, Finished = 1, Default = 1
         }
     }
 

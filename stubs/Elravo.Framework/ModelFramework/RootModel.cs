@@ -22,9 +22,9 @@ namespace Elravo.ModelFramework
         }
 
         /// <summary>The project root currently chained.</summary>
-        public IProjectManifestInterface CurrentProjectInterface
+        public IProjectRoot CurrentProjectInterface
         {
-            get { return ModelRepository.Instance.ProjectRoot as IProjectManifestInterface; }
+            get { return ModelRepository.Instance.ProjectRoot as IProjectRoot; }
         }
     }
 }

@@ -313,7 +313,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
         return true;
       }
 
-      var origin = GetResolvedMetaDataOrigin<bool>(aFeatureTrait.Model, aPropertyName, TraitOverrideMetaData.MetaDataTypes.Overrideability, TraitOverride.TraitLayers.Invalid);
+      var origin = GetResolvedMetaDataOrigin<bool>(GetModelTemplateTrait(aModel, traitOverride) ?? traitOverride, aPropertyName, TraitOverrideMetaData.MetaDataTypes.Overrideability, TraitOverride.TraitLayers.Invalid);
       return DebugUtils.Verify(origin != null) && origin.Value;
     }
 
@@ -576,7 +576,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 
     public override string GetDisplayName(EnumTraitValueEntry aEnumTraitValueEntry)
     {
-      var multiLanguageText = LocalizationHelper.Instance.GetMultiLanguageText(aEnumTraitValueEntry, "DisplayName");
+      var multiLanguageText = LocalizationHelper.Instance.GetMultiLanguageText(aEnumTraitValueEntry, "DisplayName") as ElravoMultiLanguageText;
       if (multiLanguageText == null)
       {
         return string.Empty;

@@ -10,7 +10,6 @@ using ZalreZo;
 using ZalreZo.StaticUtils;
 using ZalreZo.Win32;
 using System.Threading;
-using Trace=ZalreZo.Trace;
 
 namespace ZenreLio.Assets
 {
@@ -41,9 +40,9 @@ namespace ZenreLio.Assets
                     lCacheSizeCommandLine = 1024;
             }
 
-	        Win32.Kernel32.MEMORYSTATUSEX lMemoryStatus = new Win32.Kernel32.MEMORYSTATUSEX();
+	        Kernel32.MEMORYSTATUSEX lMemoryStatus = new Kernel32.MEMORYSTATUSEX();
             int lMemoryToUseMB = 1024;
-            if (Win32.Kernel32.GlobalMemoryStatusEx(lMemoryStatus))
+            if (Kernel32.GlobalMemoryStatusEx(lMemoryStatus))
                 lMemoryToUseMB = (int)((long)(lMemoryStatus.ullAvailPhys / 20) / (1024 * 1024));
 
             if (Marshal.SizeOf(typeof(IntPtr)) == 8) // 64bit
@@ -92,7 +91,7 @@ namespace ZenreLio.Assets
                 if (lCacheEntry != null)
 				{
 					lCacheEntry.mLastUsed = DateTime.UtcNow;
-					lBrush = lCacheEntry.mBrush;
+					lBrush = (System.Windows.Media.Brush)lCacheEntry.mBrush;
 				}
 				else
 				{
@@ -229,7 +228,7 @@ namespace ZenreLio.Assets
 		private class CacheEntry
 		{
 			public ulong mAssetId;
-			public System.Windows.Media.Brush mBrush;
+			public object mBrush; // a Brush; object, so that the cache loads without WPF imaging (Mono)
 			// this is a really rough estimate of the objects memory usage
 			// width*height* (4 byte per pixel)
 			public int mEstimatedSize;

@@ -43,7 +43,7 @@ namespace ZenreLio.Journeys
 		/// use this if you want to create a new repo, keep an active value (doesn't switch) and don't check for already existing repos.
 		/// if you accidentally create a new repos you can also get the repository and do the operations you need
 		/// </summary>
-		public RepositoryHandle(ZenreLio.Access.RepositoryFlags aRepositoryFlags, byte aRepositoryId)
+		public RepositoryHandle(global::Access.RepositoryFlags aRepositoryFlags, byte aRepositoryId)
 		{
 			Monitor.Enter(RepositoryLock);
 			try

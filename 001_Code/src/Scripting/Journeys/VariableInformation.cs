@@ -21,7 +21,7 @@ namespace ZenreLio.Journeys
 
 		public VariableInformation(VariableSnapshot aOriginVariable, object aInitialValue, object aPreviousValue, object aValue, bool aOverriden)
 		{
-			mReferenceId = aOriginVariable.Id;
+			mReferenceId = aOriginVariable.ReferenceId;
 			mNamespaceName = (aOriginVariable.Parent as Namespace).ScriptingName;
 			mScriptingName = aOriginVariable.ScriptingName;
 			mDataType = aOriginVariable.DataType;

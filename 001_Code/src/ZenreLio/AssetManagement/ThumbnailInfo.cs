@@ -10,7 +10,7 @@ namespace ZenreLio.Assets.Manager.Data
     private PropertyDictionary mMetaDataProps;
     private string             mMetaDataString;
     private byte[]             mThumbnailBlob;
-    private System.Windows.Media.Imaging.BitmapSource mThumbnailImage;
+    private object             mThumbnailImage; // a BitmapSource; object, so that the class loads without WPF imaging (Mono)
 
     private readonly object mLock = new object();
 
@@ -83,14 +83,14 @@ namespace ZenreLio.Assets.Manager.Data
         {
           if (mThumbnailImage != null)
           {
-            return mThumbnailImage;
+            return (System.Windows.Media.Imaging.BitmapSource)mThumbnailImage;
           }
 
           mThumbnailImage = mThumbnailBlob != null
                             ? ThumbnailFactoryEx.CreateImageFromBlob(this)
                             : ThumbnailFactoryEx.GetImageForExtension(this);
       
-          return mThumbnailImage;
+          return (System.Windows.Media.Imaging.BitmapSource)mThumbnailImage;
         }
       }
       set

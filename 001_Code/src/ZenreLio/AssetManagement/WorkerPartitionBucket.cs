@@ -547,7 +547,7 @@ namespace ZenreLio.Assets.Manager.Data
         }
       }
 
-      if (logger != null && !(logger is Logger.DummyLogger))
+      if (logger != null && !(logger is ZalreZo.Logger.DummyLogger))
       {
         logger.Info("Result for GetAssetScmCommands for Partition '{0}' ({1})'", PartitionGuid,
                     ProjPartitionHelper.GetPartitionFullPath(

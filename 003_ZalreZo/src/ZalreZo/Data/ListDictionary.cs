@@ -40,6 +40,23 @@ namespace ZalreZo.Data
             get { return mValues[mKeys[aIndex]]; }
         }
 
+        /// <summary>
+        /// The value of aKey; setting a new key appends it.
+        /// </summary>
+        public TValue this[TKey aKey]
+        {
+            get { return mValues[aKey]; }
+            set
+            {
+                if (!mValues.ContainsKey(aKey))
+                {
+                    mKeys.Add(aKey);
+                }
+
+                mValues[aKey] = value;
+            }
+        }
+
         public void Add(TKey aKey, TValue aValue)
         {
             InsertAt(mKeys.Count, aKey, aValue);
@@ -80,6 +97,17 @@ namespace ZalreZo.Data
             if (mKeys.Remove(aKey))
             {
                 mKeys.Insert(0, aKey);
+            }
+        }
+
+        /// <summary>
+        /// Moves aKey to the last position.
+        /// </summary>
+        public void SendToTail(TKey aKey)
+        {
+            if (mKeys.Remove(aKey))
+            {
+                mKeys.Add(aKey);
             }
         }
 

@@ -113,6 +113,11 @@ namespace Elravo.ModelFramework
             }
         }
 
+        public void AddRange(params T[] aItems)
+        {
+            AddRange((IEnumerable<T>)aItems);
+        }
+
         public void Insert(int aIndex, T aItem)
         {
             InsertItem(aIndex, aItem);

@@ -32,13 +32,13 @@ namespace Elravo.ModelFramework.Custodian
             return vName.Length > 0 ? vName : aModel?.GetType().Name ?? string.Empty;
         }
 
-        /// <summary>Checks a technical identifier; throws when aThrowOnInvalid, else returns a corrected one.</summary>
-        public static string EnsureValidTechnicalIdentifier(string aIdentifier, bool aThrowOnInvalid, BaseModel aModel)
+        /// <summary>Checks a technical identifier; returns a corrected one when aMakeValid, else throws on an invalid one.</summary>
+        public static string EnsureValidTechnicalIdentifier(string aIdentifier, bool aMakeValid, BaseModel aModel)
         {
             string vIdentifier = (aIdentifier ?? string.Empty).Trim();
             if (vIdentifier.Length == 0)
             {
-                if (aThrowOnInvalid)
+                if (!aMakeValid)
                 {
                     throw new TechnicalNameEmptyException(aModel);
                 }
@@ -46,7 +46,7 @@ namespace Elravo.ModelFramework.Custodian
             }
             if (!sIdentifier.IsMatch(vIdentifier))
             {
-                if (aThrowOnInvalid)
+                if (!aMakeValid)
                 {
                     throw new NoValidTechnicalIdentifierException(vIdentifier, aModel);
                 }
@@ -54,7 +54,7 @@ namespace Elravo.ModelFramework.Custodian
             }
             if (sReservedWords.Contains(vIdentifier))
             {
-                if (aThrowOnInvalid)
+                if (!aMakeValid)
                 {
                     throw new ReservedTechnicalIdentifierException(vIdentifier, aModel);
                 }

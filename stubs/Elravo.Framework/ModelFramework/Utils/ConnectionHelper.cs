@@ -47,7 +47,8 @@ namespace Elravo.ModelFramework.Utils
         }
 
         /// <summary>Follows the flow downstream from aStart. Each path ending where aStop is true becomes aLeaf(path); results of branches are
-        /// combined with aMerge; aSort orders the connections of a pin; aGateway(model, path, results) may resolve a model itself (true) adding to results.
+        /// combined with aMerge; aSort orders the connections of a pin; aGateway(model, path, results) adds further paths of a model (true: results is its result,
+        /// the connections are followed too).
         /// Loops and dead ends give no result (default).</summary>
         public static T ResolvePathsForward<T>(this BusinessModel aStart, Func<List<ModelReference<BusinessModel>>, bool> aStop, List<ModelReference<BusinessModel>> aPath,
             Func<List<ModelReference<BusinessModel>>, T> aLeaf, Action<T, T> aMerge, Func<IEnumerable<Connection>, List<Connection>> aSort = null,
@@ -78,15 +79,15 @@ namespace Elravo.ModelFramework.Utils
             {
                 return aLeaf(path);
             }
+            T result = default(T);
             if (aGateway != null && typeof(T).GetConstructor(Type.EmptyTypes) != null)
             {
                 T results = Activator.CreateInstance<T>();
                 if (aGateway(aModel, path, results))
                 {
-                    return results;
+                    result = results;
                 }
             }
-            T result = default(T);
             foreach (BusinessModel next in Next(aModel, aForward, aPath, aSort))
             {
                 T branch = Resolve(next, aForward, aStop, path, aLeaf, aMerge, aSort, aGateway);

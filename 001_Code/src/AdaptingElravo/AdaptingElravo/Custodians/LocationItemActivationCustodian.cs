@@ -83,7 +83,7 @@ namespace ZenreLio.Worlds.Tools
             var locationText = aTargetObject as LocationText;
             if (locationText != null)
             {
-                locationText.DropShadow = locationFromModel.DropShadowForImage;
+                locationText.DropShadow = locationFromModel.DropShadowForText;
                 return;
             }
 

@@ -6,8 +6,14 @@ using ZenreLio.Assets.Manager;
 
 namespace ZenreLio.Tools
 {
+	[ZalreZo.Bootstrapping.RunClassConstructorOnStartUp]
 	public class ElravoPreviewImageContainerHelper : PreviewImageContainerHelper
 	{
+		static ElravoPreviewImageContainerHelper()
+		{
+			InitializeForElravo();
+		}
+
 		public static void InitializeForElravo()
 		{
 			sInstance = new ElravoPreviewImageContainerHelper();

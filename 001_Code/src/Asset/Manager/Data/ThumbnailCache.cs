@@ -79,7 +79,7 @@ namespace ZenreLio.Assets.Manager.Data
                 {
                     if (mThumbCache.Count >= mEntryCap)
                     {
-                        if ((DateTime.UtcNow - mLastCapCalculation).Seconds > cMaxCapCalculationInterval || mEntryCap == 0)
+                        if ((DateTime.UtcNow - mLastCapCalculation).TotalSeconds > cMaxCapCalculationInterval || mEntryCap == 0)
                             mEntryCap = CalculateEntryCap();
 
                         for (int i = mThumbCache.Count - 1; i >= mEntryCap - 1; --i)

@@ -12,7 +12,6 @@ namespace ZenreLio.Assets.Manager.Data
     using System.Data.SQLite;
     using System.Text;
 
-    using ZalreZo.Files;
     using ZalreZo.Manifests;
 
     internal class ThumbnailDatabase
@@ -253,8 +252,8 @@ CREATE INDEX IF NOT EXISTS Assets_State ON Assets ( State );
             {
                 cmd.CommandText = string.Format("UPDATE Assets SET PartitionGuid=@ToPartition WHERE PartitionGuid=@FromPartition AND Id IN ({0})", idChunk);
                 cmd.Parameters.Clear();
-                cmd.Parameters.AddWithValue("@ToPartition", aToPartition.ToString());
-                cmd.Parameters.AddWithValue("@FromPartition", aFromPartition.ToString());
+                cmd.Parameters.AddWithValue("@ToPartition", aToPartition);
+                cmd.Parameters.AddWithValue("@FromPartition", aFromPartition);
                 cmd.ExecuteNonQuery();
             }
         }
@@ -330,8 +329,8 @@ CREATE INDEX IF NOT EXISTS Assets_State ON Assets ( State );
                 {
                     cmd.CommandText = string.Format(@"UPDATE Assets SET PartitionGuid=@NewPartitionGuid WHERE Id IN ({0}) AND PartitionGuid=@OldPartitionGuid", idChunk);
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddWithValue("@OldPartitionGuid", aOldPartitionGuid.ToString());
-                    cmd.Parameters.AddWithValue("@NewPartitionGuid", aNewPartitionGuid.ToString());
+                    cmd.Parameters.AddWithValue("@OldPartitionGuid", aOldPartitionGuid);
+                    cmd.Parameters.AddWithValue("@NewPartitionGuid", aNewPartitionGuid);
                     cmd.ExecuteNonQuery();
                 }
             }

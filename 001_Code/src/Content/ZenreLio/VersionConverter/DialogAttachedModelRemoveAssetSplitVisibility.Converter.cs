@@ -10,7 +10,7 @@ namespace ZenreLio.Story.VersionConverters
 	/// <summary>
 	/// Converts a <see cref="DialogAttachedModel" /> removes the AssetSplit visibility.
 	/// </summary>
-	[VersionConverterBackward ("0:ZenreLio:Elravo.Wpf.Framework.Diagram.Model::DiagramItemModel")]
+	[VersionConverterBackward ("0:ZenreLio:ZenreLio.Story::DialogAttachedModel")]
 	public class DialogAttachedModelRemoveAssetSplitVisibility : DefaultVersionConverter
 	{
 		public DialogAttachedModelRemoveAssetSplitVisibility () : base()

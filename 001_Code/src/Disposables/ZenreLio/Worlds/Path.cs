@@ -462,7 +462,7 @@ namespace ZenreLio.Worlds
                 Custodians.Instance.SettingValue(this, "DropShadow", mDropShadow, value,
                     delegate(bool aVal)
                     {
-                        mDropShadow = value;
+                        mDropShadow = aVal;
                     }, CustodianPropertyFlag.None);
             }
         }

@@ -1,7 +1,6 @@
 using ZenreLio.Assets;
 using ZenreLio.Entities;
 using Elravo.ModelFramework;
-using ZenreLio.Utils.Data;
 using Elravo.ModelFramework.CSharp;
 using Elravo.ModelFramework.Custodian;
 using Elravo.ModelFramework.Localization;

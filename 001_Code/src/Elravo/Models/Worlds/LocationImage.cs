@@ -494,7 +494,7 @@ namespace ZenreLio.Worlds
             }
             set
             {
-                Custodians.Instance.SettingValue<bool>(this, "DropShadow", this.mDropShadow, value, aVal => mDropShadow = value);
+                Custodians.Instance.SettingValue<bool>(this, "DropShadow", this.mDropShadow, value, aVal => mDropShadow = aVal);
             }
         }
 

@@ -537,7 +537,7 @@ namespace ZenreLio.Journeys
 		private void DirectEvaluateJourneyPoint(JourneyPoint aJourneyPoint, bool aRaiseSafe = false)
 		{
 			if (Custodians.Instance.InLoading) return;
-			if (!aJourneyPoint.IsSane || !aJourneyPoint.Model.IsAlive) return;
+			if (!aJourneyPoint.IsSane || !aJourneyPoint.ModelReference.IsAlive) return;
 
 			switch (aJourneyPoint.JourneyPointType)
 			{
@@ -1376,7 +1376,7 @@ namespace ZenreLio.Journeys
 
 						var lPin = lModelObject as Pin;
 						//Check if this is the pin that we visited, in which case we have to test for any NO states
-						if (lPin != null && lPin.PinType == PinType.Input)
+						if (lPin != null && lPin.PinType == PinType.Output)
 						{
 							//Check if there are any N pins on the way
 							if (lIsInCondition)
@@ -1477,7 +1477,7 @@ namespace ZenreLio.Journeys
 						else
 						{
 							if (lExpressionType == ExpressionType.Condition)
-								return lVarResult.AsBoolean;
+								return lVarResult.Type == WeakDataType.Undefined || lVarResult.AsBoolean; // an empty condition holds
 						}
 					}
 				}

@@ -16,6 +16,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
     public abstract class LockWrapper<TLockedType> : ILockWrapper where TLockedType : BusinessModel
     {
         private LockWrapperStates mStatus;
+        private Elravo.Wpf.Framework.Commands.IWrappedExecuter mPreviousExecuter;
 
         internal LockWrapper(TLockedType aLockedObject)
         {
@@ -43,6 +44,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                 throw new InvalidOperationException("LockWrapper has to be in Locked state in order to start editing!");
             }
             mStatus = LockWrapperStates.Editing;
+            mPreviousExecuter = WrappingOrderTransaction.CurrentExecuter;
             WrappingOrderTransaction.CurrentExecuter = TraitManagerWrappingOrderTransaction.Executer;
         }
 
@@ -53,7 +55,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                 throw new InvalidOperationException("LockWrapper has to be in Editing state in order to finish editing!");
             }
             mStatus = LockWrapperStates.Finished;
-            WrappingOrderTransaction.CurrentExecuter = WrappingOrderTransaction.CurrentExecuter;
+            WrappingOrderTransaction.CurrentExecuter = mPreviousExecuter;
         }
 
         public virtual void CancelEdit()
@@ -63,7 +65,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                 throw new InvalidOperationException("LockWrapper has to be in Editing state in order to cancel editing!");
             }
             mStatus = LockWrapperStates.Canceled;
-            WrappingOrderTransaction.CurrentExecuter = WrappingOrderTransaction.CurrentExecuter;
+            WrappingOrderTransaction.CurrentExecuter = mPreviousExecuter;
         }
 
         public void SwapIds()

@@ -12,7 +12,7 @@ namespace ZenreLio.General.ModelCustomization
 {
   [HasOptTechnicalName("Ufo")]
   [ClassId(35)]
-	public sealed class FeaturesUserFolder : UserFolder
+	public sealed class FeaturesUserFolder : UserFolder, IFeaturesFolder
   {
 
 		#region Elravo Editor Only

@@ -135,6 +135,7 @@ namespace ZenreLio.General.ModelCustomization
 					TypeInfoManager.GetTypeInfo(typeof(ZenreLio.General.ModelCustomization.Tools.TraitNumberMinimumPrecisionValidator)),
 					TypeInfoManager.GetTypeInfo(typeof(ZenreLio.General.ModelCustomization.Tools.TraitNumberMaximumValueValidator)),
 					TypeInfoManager.GetTypeInfo(typeof(ZenreLio.General.ModelCustomization.Tools.TraitNumberMinimumValueValidator)),
+					TypeInfoManager.GetTypeInfo(typeof(ZenreLio.General.ModelCustomization.Tools.TraitNumberMaximumVersusMinimumValidator)),
 					TypeInfoManager.GetTypeInfo(typeof(ZenreLio.General.ModelCustomization.Tools.TraitNumberMinimumDependencyValidator))
 				});
 			});

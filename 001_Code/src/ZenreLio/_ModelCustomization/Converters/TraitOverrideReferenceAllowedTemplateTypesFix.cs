@@ -73,7 +73,7 @@ namespace ZenreLio.General.ModelCustomization.VersionConverters
         public List<IConverterLogEntryAction> CustodianConvert(BaseModel aModel)
         {
             var vTraitOverride = aModel as TraitOverride;
-            if (vTraitOverride != null && vTraitOverride.TraitLayer > TraitLayers.Project)
+            if (vTraitOverride != null && vTraitOverride.TraitLayer > TraitOverride.TraitLayers.BasicTrait)
             {
                 // Check current value if it exists
                 List<ModelReference<ModelTemplate>> vCurrentAllowedTemplates = null;

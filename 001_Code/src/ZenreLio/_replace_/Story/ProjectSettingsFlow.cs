@@ -15,6 +15,9 @@ namespace ZenreLio.Story
     [DisplayNameByApplication]
     public sealed class ProjectSettingsFlow: DiagramItem, IProjectSettingsFlow
     {
+        public enum PropertyID : ushort { BuiltInScriptSupport = 6 }          // ICProjectSettingsFlow [PropertyId]
+        public enum PropertyInterfaceID : ushort { BuiltInScriptSupport = 55 } // ICProjectSettingsFlow [InterfaceId]
+
         #region fields 
 
         private static IClassSchema sClassSchema = null;

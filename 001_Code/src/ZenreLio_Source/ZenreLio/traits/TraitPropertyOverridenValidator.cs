@@ -1,5 +1,4 @@
 using System;
-using ZenreLio.General.ScriptUtilities;
 
 namespace ZenreLio.General.ModelCustomization.Tools
 {

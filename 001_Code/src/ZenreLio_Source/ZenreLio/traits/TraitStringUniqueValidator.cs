@@ -8,7 +8,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
         protected TraitStringUniqueValidator(string aPropertyToValidate, System.Func<TraitOverride, IEnumerable<TraitOverride>> aComparedModels, bool aIsFatal) : base(aPropertyToValidate,
                                                                                                         str => str,
                                                                                                         aComparedModels,
-                                                                                                        "Elravo.ModelsEx.TraitValidators.Messages.TraitLocalizedStringUniqueValidator.Caption",
+                                                                                                        "Elravo.ModelsEx.TraitValidators.Messages.TraitStringUniqueValidator.Caption",
                                                                                                         aIsFatal)
         {
 

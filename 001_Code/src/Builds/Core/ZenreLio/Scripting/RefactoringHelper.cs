@@ -109,14 +109,14 @@ namespace ZenreLio.Scripting
                         // Ensure BusyIndicator shows default type
                         aWorker.ProgressRoot.SetMaxProgress(1);
 
-                        candidates = FindReferencingModels(aChangedModel, aNewName, aProgress => aWorker.ProgressRoot.SetProgress(aProgress), true);
+                        candidates = FindReferencingModels(aChangedModel, aNewName, aProgress => aWorker.ProgressRoot.SetProgress(aProgress), aOnlyStray);
                     },
                     1,
                     true);
             }
             else
             {
-                candidates = FindReferencingModels(aChangedModel, aNewName, null, true);
+                candidates = FindReferencingModels(aChangedModel, aNewName, null, aOnlyStray);
             }
             return candidates;
         }
@@ -134,14 +134,14 @@ namespace ZenreLio.Scripting
                         // Ensure BusyIndicator shows default type
                         aWorker.ProgressRoot.SetMaxProgress(1);
 
-                        candidates = FindReferencingModels(aChangedModels, aProgress => aWorker.ProgressRoot.SetProgress(aProgress), true);
+                        candidates = FindReferencingModels(aChangedModels, aProgress => aWorker.ProgressRoot.SetProgress(aProgress), aOnlyStray);
                     }, 
                     1,
                     false);
             }
             else
             {
-                candidates = FindReferencingModels(aChangedModels, null, true);
+                candidates = FindReferencingModels(aChangedModels, null, aOnlyStray);
             }
             return candidates;
         }

@@ -172,7 +172,7 @@ namespace Elravo.Editor.Scripting
         public override void Resolve(IModelWithExpression aMdl)
         {
             base.Resolve(aMdl);
-            var nspace = ModelRepository.Instance.GetModels<ZenreLio.Scripting.Namespace>().FirstOrDefault(aNs => aNs.ScriptingName == Namespace);
+            var nspace = ModelRepository.Instance.GetModels<ZenreLio.Scripting.Namespace>().FirstOrDefault(aNs => !(aNs is NamespaceSnapshot) && aNs.ScriptingName == Namespace);
             if (nspace != null)
             {
                 NamespaceId = nspace.Id;

@@ -28,7 +28,10 @@ namespace ZenreLio.General.ModelCustomization
     public interface IFeatureOverride : ICFeatureOverride, IFeatureBase { }
     public interface IFeatureStorageModel : ICFeatureStorageModel { }
     public interface IModelTemplate : ICModelTemplate { }
-    public interface IModelTemplatesTypedFolder : ICParent { }
+    public interface IModelTemplatesTypedFolder : ICParent
+    {
+        CustodianObservableModelList<HierarchicalModel> Children { get; }
+    }
     public interface IModelTemplatesTypedFolderEx : IModelTemplatesTypedFolder, ICModelTemplatesTypedFolder { }
 
     public interface IFeaturesFolder

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Elravo.ModelFramework.VersionConverters
 {
-    [VersionConverterBindingAttribute(typeof(ZenreLio.Scripting.Pin), 2)]
+    [VersionConverterBindingAttribute(typeof(Pin), 2)]
     public class ScriptPinConverter_V2_V3 : VersionConverter
     {
         public ScriptPinConverter_V2_V3(ushort aClassId, byte aVersion)

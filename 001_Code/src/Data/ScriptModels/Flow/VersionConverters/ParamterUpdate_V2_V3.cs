@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Elravo.ModelFramework.VersionConverters
 {
-    [VersionConverter(typeof(ZenreLio.Scripting.Pin))]
+    [VersionConverter(typeof(Pin))]
     public class Pin_V2_V3 : DefaultVersionConverter
     {
         public Pin_V2_V3()
@@ -15,17 +15,17 @@ namespace Elravo.ModelFramework.VersionConverters
             Instructions.Add(new DefaultVersionConverter.Instruction("Expression", InstructionType.Custodian));
         }
 
-        public override int GetFromVersion(Tools.StaticUtils.TypeInfo aTypeInfo)
+        public override int GetFromVersion(Elravo.Tools.StaticUtils.TypeInfo aTypeInfo)
         {
             return 2;
         }
 
-        public override int GetToVersion(Tools.StaticUtils.TypeInfo aTypeInfo)
+        public override int GetToVersion(Elravo.Tools.StaticUtils.TypeInfo aTypeInfo)
         {
             return 3;
         }
 
-        public override Tools.StaticUtils.TypeInfo TargetType { get { return (Tools.StaticUtils.TypeInfo)null; } }
+        public override Elravo.Tools.StaticUtils.TypeInfo TargetType { get { return (Elravo.Tools.StaticUtils.TypeInfo)null; } }
 
         public override ConversionPasses PerformedPasses
         {
@@ -35,7 +35,7 @@ namespace Elravo.ModelFramework.VersionConverters
         public override List<IConverterLogEntryAction> CustodianConvert(BaseModel aModel)
         {
             // cast to right model
-            ZenreLio.Scripting.Pin lPin = aModel as ZenreLio.Scripting.Pin;
+            Pin lPin = aModel as Pin;
 
             // custodian
             if (lPin != null)

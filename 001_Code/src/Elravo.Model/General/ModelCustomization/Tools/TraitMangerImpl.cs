@@ -11,7 +11,6 @@ using Elravo.Tools.StaticUtils;
 using ZalreZo.Bootstrapping;
 using ZalreZo.Manifests;
 using ZalreZo.StaticUtils;
-using ZalreZo.StaticUtils.ReflectUtilsStuff;
 
 namespace ZenreLio.General.ModelCustomization.Tools
 {

@@ -2,7 +2,6 @@ using System;
 using Access;
 using Access.Base;
 using Elravo.Editor.Scripting;
-using ZenreLio.Core;
 using Elravo.ModelFramework;
 using ZalreZo.StaticUtils;
 using Elravo.Wpf.Framework.Localization;
@@ -38,10 +37,10 @@ namespace ZenreLio.Scripting
 			string lFqn = aVariable.GetFullyQualifiedName();
 			switch (aVariable.DataType)
 			{
-				case VariableType.Int:
+				case VariableType.Integer:
 					Access.Expresso.SetVariable(lFqn, Convert.ToInt32(aVariable.DefaultValue));
 					break;
-				case VariableType.Bool:
+				case VariableType.Boolean:
 					Access.Expresso.SetVariable(lFqn, Convert.ToBoolean(aVariable.DefaultValue));
 					break;
 				default:
@@ -63,7 +62,7 @@ namespace ZenreLio.Scripting
 			Access.Base.Variable lVariable = Expresso.GetVariable(aVariableName);
 		    switch (aType)
 		    {
-		        case VariableType.Int:
+		        case VariableType.Integer:
 		            {
 		                if (lVariable.Type != WeakDataType.Integer)
 		                {
@@ -73,7 +72,7 @@ namespace ZenreLio.Scripting
 		                Expresso.SetVariable(aVariableName, Convert.ToInt32(aValue));
 		                break;
 		            }
-		        case VariableType.Bool:
+		        case VariableType.Boolean:
 		            {
 		                if (lVariable.Type != WeakDataType.Boolean)
 		                {
@@ -166,7 +165,7 @@ namespace ZenreLio.Scripting
 		/// <param name="aNamespace"></param>
 		public static void ReleaseNamespace(Namespace aNamespace)
 		{
-			Expresso.ReleaseVariable(aNamespace.ScriptingName);
+			Expresso.ReleaseNamespace(aNamespace.ScriptingName);
 			ScriptingManager.Instance.RaiseGlobalVariablesModified(VariableChangeType.NamespaceRemoved, aNamespace);
 		}
 	}

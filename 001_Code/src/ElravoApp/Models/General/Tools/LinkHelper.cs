@@ -21,7 +21,7 @@ namespace ZenreLio.Tools
                 return aModel;
             }
 
-            return (aModel as ZenreLio.General.Link).Target;
+            return (aModel as ZenreLio.General.Link).Target?.CurrentModel.Model as BusinessModel;
         }
 
         /// <summary>

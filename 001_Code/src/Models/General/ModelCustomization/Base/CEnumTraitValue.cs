@@ -97,7 +97,7 @@ namespace ZenreLio.General.ModelCustomization
 		public EnumTraitValueDefinition Definition
 		{
 			get { return mDefinition; }
-			set { Custodians.Instance.SettingValue(this, "Value", mDefinition, value, val => mDefinition = val, CustodianPropertyFlag.NoTransactionsNeeded); }
+			set { Custodians.Instance.SettingValue(this, "Definition", mDefinition, value, val => mDefinition = val, CustodianPropertyFlag.NoTransactionsNeeded); }
 		}
 
 		/// <value>

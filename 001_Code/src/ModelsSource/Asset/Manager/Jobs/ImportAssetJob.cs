@@ -6,7 +6,6 @@ namespace ZenreLio.Assets.Manager.Jobs
     using Elravo.ModelFramework;
     using ZenreLio.Assets.Manager.Data;
     using ZalreZo.Data;
-    using ZalreZo.Files;
     using ZalreZo.Manifests;
     using ZalreZo.StaticUtils;
 

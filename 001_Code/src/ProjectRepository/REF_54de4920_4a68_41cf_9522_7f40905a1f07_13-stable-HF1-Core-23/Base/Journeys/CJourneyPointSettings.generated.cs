@@ -23,9 +23,9 @@ namespace ZenreLio.Journeys
     public enum Properties : int
     {
       BackgroundColorMode = 1,
-      BackgroundColor = 2,
-      BackgroundImageMode = 3,
-      BackgroundColorGradientMode = 4,
+      BackgroundColorGradientMode = 2,
+      BackgroundColor = 3,
+      BackgroundImageMode = 4,
       BackgroundImage = 5,
       BackgroundImagePositioningMode = 6,
       DurationMode = 7,

@@ -113,6 +113,9 @@ namespace ZenreLio.Tools
             modelCustomizationRoot.DoInCustodianMode(parent => parent.Children.Add(features));
             Custodians.Instance.ActivateModel(features);
 
+            // the default features derive from the basic traits, which the trait manager creates on start
+            TraitManager.Instance.PostLoadHandling();
+
             FeatureBlueprint featurebasic;
             FeatureBlueprint featureExtended;
 

@@ -18,7 +18,6 @@ namespace ZenreLio.Worlds.Tools
 	using Elravo.ModelFramework.Types;
 	using Elravo.ModelFramework.Utils;
 	using ZenreLio.Assets.Manager;
-	using ZenreLio.Stats.Tools;
 	using ZenreLio.Story.Tools;
 	using ZalreZo;
 	using ZalreZo.StaticUtils;
@@ -542,7 +541,7 @@ namespace ZenreLio.Worlds.Tools
 		#region Image Specific
 		public static bool CanCreateImage(IWorldItemContainer aParent, CreateZoneArgs aArgs)
 		{
-			if (!EditHelper.Instance.IsCreatingAllowed((BusinessModel)aParent, typeof(LocationText)))
+			if (!EditHelper.Instance.IsCreatingAllowed((BusinessModel)aParent, typeof(LocationImage)))
 			{
 				return false;
 			}
@@ -1096,7 +1095,7 @@ namespace ZenreLio.Worlds.Tools
 		/// <returns>Returns the effective SpotStyleKind value</returns>
 		public static SpotStyleKinds GetEffectiveSpotStyleKind(this Spot aSpot, Location aLocation = null)
 		{
-			if (aSpot != null && aSpot.SpotStyleKind != SpotStyleKinds.Auto)
+			if (aSpot != null && aSpot.SpotStyleKind != SpotStyleKinds.Inherited)
 			{
 				return aSpot.SpotStyleKind;
 			}
@@ -1106,7 +1105,7 @@ namespace ZenreLio.Worlds.Tools
 				aLocation = aSpot.FindAncestor<Location>();
 			}
 
-			if (aLocation != null && aLocation.SpotStyleKind != SpotStyleKinds.Auto)
+			if (aLocation != null && aLocation.SpotStyleKind != SpotStyleKinds.Inherited)
 			{
 				return aLocation.SpotStyleKind;
 			}
@@ -1128,7 +1127,7 @@ namespace ZenreLio.Worlds.Tools
 		/// <returns>Returns the effective LocationMarkerSizes value</returns>
 		public static LocationMarkerSizes GetEffectiveSpotStyleSize(this Spot aSpot, Location aLocation = null)
 		{
-			if (aSpot != null && aSpot.SpotStyleSize != LocationMarkerSizes.Auto)
+			if (aSpot != null && aSpot.SpotStyleSize != LocationMarkerSizes.Inherited)
 			{
 				return aSpot.SpotStyleSize;
 			}
@@ -1138,7 +1137,7 @@ namespace ZenreLio.Worlds.Tools
 				aLocation = aSpot.FindAncestor<Location>();
 			}
 
-			if (aLocation != null && aLocation.SpotStyleSize != LocationMarkerSizes.Auto)
+			if (aLocation != null && aLocation.SpotStyleSize != LocationMarkerSizes.Inherited)
 			{
 				return aLocation.SpotStyleSize;
 			}
@@ -1155,7 +1154,7 @@ namespace ZenreLio.Worlds.Tools
 
 		public static LinkStyleKinds GetEffectiveLinkStyleKind(this Link aLink, Location aLocation = null)
 		{
-			if (aLink != null && aLink.LinkStyleKind != LinkStyleKinds.Auto)
+			if (aLink != null && aLink.LinkStyleKind != LinkStyleKinds.Inherited)
 			{
 				return aLink.LinkStyleKind;
 			}
@@ -1165,7 +1164,7 @@ namespace ZenreLio.Worlds.Tools
 				aLocation = aLink.FindAncestor<Location>();
 			}
 
-			if (aLocation != null && aLocation.LinkStyleKind != LinkStyleKinds.Auto)
+			if (aLocation != null && aLocation.LinkStyleKind != LinkStyleKinds.Inherited)
 			{
 				return aLocation.LinkStyleKind;
 			}
@@ -1181,7 +1180,7 @@ namespace ZenreLio.Worlds.Tools
 
 		public static LocationMarkerSizes GetEffectiveLinkStyleSize(this Link aLink, Location aLocation = null)
 		{
-			if (aLink != null && aLink.LinkStyleSize != LocationMarkerSizes.Auto)
+			if (aLink != null && aLink.LinkStyleSize != LocationMarkerSizes.Inherited)
 			{
 				return aLink.LinkStyleSize;
 			}
@@ -1191,7 +1190,7 @@ namespace ZenreLio.Worlds.Tools
 				aLocation = aLink.FindAncestor<Location>();
 			}
 
-			if (aLocation != null && aLocation.LinkStyleSize != LocationMarkerSizes.Auto)
+			if (aLocation != null && aLocation.LinkStyleSize != LocationMarkerSizes.Inherited)
 			{
 				return aLocation.LinkStyleSize;
 			}

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Windows;
 
 using Elravo.ElravoDbSchemaModel.Schema;
-using ZenreLio.DataExchange.BusinessComponents;
-using ZenreLio.Database;
-using ZenreLio.General.ModelCustomization.Tools.Converters;
 using ZenreLio.Schema;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
@@ -59,7 +56,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 
         private TraitOverride CreateDefaultEnumTrait(FeatureBlueprint aFeature, int x, int y,
             int aAbsOffsetY,
-            String aLId, String aTechnicalName, IEnumerable<string> aEnumDisplayNames, bool aIsLocalized)
+            String aLId, String aTechnicalName, IEnumerable<string> aEnumDisplayNames, bool aIsLocalized = true)
         {
             var basicTrait = ModelRepository.Instance.GetModel<TraitOverride>(BasicTraitIds.sEnumBasicTraitId);
             var trait = CreateDefaultTrait(aFeature, basicTrait, x, y, aAbsOffsetY, aLId, aTechnicalName);
@@ -92,7 +89,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 
         private TraitOverride CreateDefaultTextTrait(FeatureBlueprint aFeature, TraitOverride aBasicTrait, int x, int y,
             int aAbsOffsetY,
-            String aLId, String aTechnicalName, bool aIsLocalized)
+            String aLId, String aTechnicalName, bool aIsLocalized = true)
         {
             var trait = CreateDefaultTrait(aFeature, aBasicTrait, x, y, aAbsOffsetY, aLId, aTechnicalName);
             OverrideTraitDataValue(trait, "IsLocalized", aIsLocalized, false);

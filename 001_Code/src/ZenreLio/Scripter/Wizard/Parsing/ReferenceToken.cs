@@ -4,21 +4,6 @@ using ZalreZo.Data;
 namespace Elravo.Api.Parsing
 {
     /// <summary>
-    /// Kind of reference used to store/reference the object.
-    /// </summary>
-    public enum ReferenceKind
-    {
-        /// <summary> Unknown reference type, possibly an error case. </summary>
-        Unknown,
-        /// <summary> Reference to an object using an alphanumerical technical name. </summary>
-        TechName,
-        /// <summary> Reference to an object using an unique ID. </summary>
-        Id,
-        /// <summary> Reference to an object using a guid. </summary>
-        Guid,
-    }
-
-    /// <summary>
     /// Token that represent a reference to a design object.
     /// </summary>
     public class ReferenceToken : Token

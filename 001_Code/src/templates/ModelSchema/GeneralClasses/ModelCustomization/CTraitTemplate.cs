@@ -44,7 +44,7 @@ namespace ZenreLio.General.ModelCustomization
 
 	[Elravo.ModelFramework.Schema.ClassIdAttribute( (ushort) 48)]
 	[Elravo.ModelFramework.Attributes.ParentCollection( "Children" )]
-	public abstract class TraitTemplate : ZenreLio.General.ModelCustomization.TraitOverride, ITraitTemplate
+	public abstract class TraitTemplate : ZenreLio.General.ModelCustomization.TraitOverride, ITraitTemplate, Elravo.ModelFramework.Localization.ICLocalizedStrings
 
 	{
 		#region Fields

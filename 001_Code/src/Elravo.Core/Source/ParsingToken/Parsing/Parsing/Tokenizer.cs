@@ -446,7 +446,7 @@ namespace Elravo.Api.Parsing
                 double value;
                 try
                 {
-                    value = Convert.ToDouble( result.ToString() );
+                    value = Convert.ToDouble( result.ToString(), CultureInfo.InvariantCulture );
                 }
                 catch ( OverflowException )
                 {
@@ -468,7 +468,7 @@ namespace Elravo.Api.Parsing
                 decimal value;
                 try
                 {
-                    value = Convert.ToDecimal( result.ToString() );
+                    value = Convert.ToDecimal( result.ToString(), CultureInfo.InvariantCulture );
                 }
                 catch ( OverflowException )
                 {
@@ -862,8 +862,10 @@ namespace Elravo.Api.Parsing
                                 if ( operator_token.Kind == OperatorToken.OperatorKind.And )
                                 {
                                     // DE21147
-                                    ReservedWordToken word_token = new ReservedWordToken( this, mLexer )
+                                    ReservedWordToken word_token = new ReservedWordToken( this, operator_token )
                                     {
+                                        StartPosition = operator_token.StartPosition,
+                                        Length = operator_token.Length,
                                         Word = ReservedWordToken.ReservedWords.And
                                     };
                                     token = word_token;
@@ -871,8 +873,10 @@ namespace Elravo.Api.Parsing
                                 if ( operator_token.Kind == OperatorToken.OperatorKind.Or )
                                 {
                                     // DE21147
-                                    ReservedWordToken word_token = new ReservedWordToken( this, mLexer )
+                                    ReservedWordToken word_token = new ReservedWordToken( this, operator_token )
                                     {
+                                        StartPosition = operator_token.StartPosition,
+                                        Length = operator_token.Length,
                                         Word = ReservedWordToken.ReservedWords.Or
                                     };
                                     token = word_token;
@@ -880,8 +884,10 @@ namespace Elravo.Api.Parsing
                                 if ( operator_token.Kind == OperatorToken.OperatorKind.Not )
                                 {
                                     // DE21147
-                                    ReservedWordToken word_token = new ReservedWordToken( this, mLexer )
+                                    ReservedWordToken word_token = new ReservedWordToken( this, operator_token )
                                     {
+                                        StartPosition = operator_token.StartPosition,
+                                        Length = operator_token.Length,
                                         Word = ReservedWordToken.ReservedWords.Not
                                     };
                                     token = word_token;

@@ -46,6 +46,7 @@ namespace ZenreLio.Notes
         public TextObject()
         {
             mChildren = new CustodianObservableModelList<HierarchicalModel>(this, "Children");
+            mAttachments = new CustodianObservableModelDependencyList(this, "Attachments");
             mSectionSettings = new CustodianObservableModelDictionary<ModelReference<DiagramItem>, SectionSettings>(this, "SectionSettings");
         }
 

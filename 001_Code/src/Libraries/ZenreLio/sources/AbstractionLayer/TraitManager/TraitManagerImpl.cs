@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Elravo.Enum;
 using System.IO;
 using System.Linq;
 using Elravo.ModelFramework;
@@ -14,13 +13,10 @@ using Elravo.ModelFramework.Utils;
 using Elravo.Tools.GlobalContextEx;
 using Elravo.Tools.StaticUtils;
 using ZalreZo.Bootstrapping;
-using ZalreZo.ErrorReportEx;
-using ZalreZo.I18N;
 using ZalreZo.StaticUtils;
 using Elravo.Wpf.Framework.Commands;
 using Elravo.Wpf.Framework.MultiThreading;
 using Elravo.Wpf.Framework.Utils;
-using Path = ZalreZo.IO.Path;
 
 namespace ZenreLio.General.ModelCustomization.Tools
 {
@@ -386,17 +382,6 @@ namespace ZenreLio.General.ModelCustomization.Tools
                 () => { aModelTemplate.IconData = aData; });
         }
 
-        public static TypeInfo GetModelType(IModelTemplatesTypedFolder aFolder)
-        {
-            if(!DebugUtils.Verify(aFolder != null))
-            {
-                return null;
-            }
-
-            var folder = aFolder as ModelTemplatesTypedFolder;
-            return folder != null ? folder.ModelType : GetModelType((IModelTemplatesTypedFolder)aFolder.Parent);
-        }
-
         public override ModelTemplateWrapperLock LockModelTemplate(ModelTemplate aModelTemplate)
         {
             if(mCurrentLockWrapper != null)
@@ -439,7 +424,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                     var modelTemplatesList = GetResolvedMetaData<List<ModelReference<ModelTemplate>>>(trait, "AllowedModelTemplates", TraitOverrideMetaData.MetaDataTypes.Value);
                     modelTemplatesList = new List<ModelReference<ModelTemplate>>(modelTemplatesList);
                     modelTemplatesList.Remove(templateRef);
-                    OverrideTraitDataValue(trait, "AllowedModelTemplates", modelTemplatesList);
+                    OverrideTraitDataValue(trait, "AllowedModelTemplates", modelTemplatesList, false);
                 }
             }
 

@@ -65,7 +65,7 @@ namespace ZenreLio.Worlds
 			mVertices = new CustodianObservableModelList<WorldPoint>(this, "Vertices");
 			OrderManager.Instance.DoOccluded(() =>
 				                                        {
-					                                        mOutlineColor = BackgroundColor;
+					                                        mOutlineColor = new Color(BackgroundColor);
 					                                        BackgroundColor.Alpha = 0.4f;
 				                                        });
 		}

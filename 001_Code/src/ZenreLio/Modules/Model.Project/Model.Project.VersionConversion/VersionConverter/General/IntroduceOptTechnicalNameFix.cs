@@ -107,6 +107,8 @@ namespace ZenreLio.General.VersionConverters
 			return new List<IConverterLogEntryAction>();
 		}
 
+		public List<IConverterLogEntryAction> CustodianConvert( BaseModel aModel ) { return new List<IConverterLogEntryAction>(); }
+
 		public void ClearCache()
 		{
 			mNameCache.Clear();

@@ -135,11 +135,11 @@ namespace Elravo.Editor.Journeys
 				&& SuccessorJourneyPointType == aOther.SuccessorJourneyPointType
 				&& (PathToTarget == null) == (aOther.PathToTarget == null)
 				&& ((PathToTarget == null && aOther.PathToTarget == null) || PathToTarget.SequenceEqual(aOther.PathToTarget))
-				&& FirstFalseModelOnPath == aOther.FirstFalseModelOnPath
-				&& FirstInconclusiveModelOnPath == aOther.FirstInconclusiveModelOnPath;
+				&& Equals(FirstFalseModelOnPath, aOther.FirstFalseModelOnPath)
+				&& Equals(FirstInconclusiveModelOnPath, aOther.FirstInconclusiveModelOnPath);
 		}
 
-		public int GetHashCode()
+		public override int GetHashCode()
 		{
 			return IsEnabled.GetHashCode()
 						 ^ ActionType.GetHashCode()
@@ -148,8 +148,8 @@ namespace Elravo.Editor.Journeys
 							^ IsInconclusivePath.GetHashCode()
 						 ^ IsValidPath.GetHashCode()
 						 ^ SuccessorJourneyPointType.GetHashCode()
-						 ^ FirstFalseModelOnPath.GetHashCode()
-						 ^ FirstInconclusiveModelOnPath.GetHashCode();
+						 ^ (FirstFalseModelOnPath == null ? 0 : FirstFalseModelOnPath.Id.GetHashCode())
+						 ^ (FirstInconclusiveModelOnPath == null ? 0 : FirstInconclusiveModelOnPath.Id.GetHashCode());
 		}
 
 		public override void Dispose()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Exceptions;
@@ -16,27 +17,8 @@ using System.Linq.Expressions;
 using System.ComponentModel;
 
  
-using ZenreLio.DataExchange;
-using ZenreLio.DataExchange.PropertyLists;
-using ZenreLio.Interface;
 using ZenreLio.Scripting;
-using ZenreLio.Project;
-using ZenreLio.DataDefinitions;
 using ZenreLio.Story;
-using ZenreLio.Textual;
-using ZenreLio.DataUserTypes;
-using ZenreLio.Dialogue;
-using ZenreLio.Graph;
-using ZenreLio.Custom;
-using ZenreLio.Elravo.DialoguePins;
-using ZenreLio.Dialogue.Connections;
-using ZenreLio.Flow;
-using ZenreLio.Flow.Jumps;
-using ZenreLio.Flow.Connections;
-using ZenreLio.Interface.NodeProperties;
-using ZenreLio.Dialogue.JumpMarker;
-using ZenreLio.Elravo.Comments;
-using ZenreLio.Textual.Comments;
 
 
 namespace ZenreLio.Scripting {
@@ -70,7 +52,7 @@ namespace ZenreLio.Scripting {
 				var lNamespace = aTargetObject as Namespace;
 				if( lNamespace != null ) {
 					var lChangedNamespaces = new List<Namespace> { lNamespace };
-					if( !CustodianHelpers.IsUniqueName<Namespace>( lChangedNamespaces, lNewValue, ModelRepository.Instance.GetModels<Namespace>(), aNamespace => aNamespace.ScriptingName ) ) {
+					if( !CustodianHelpers.IsUniqueName<Namespace>( lChangedNamespaces, lNewValue, ModelRepository.Instance.GetModels<Namespace>().Where( aNamespace => !( aNamespace is NamespaceSnapshot ) ), aNamespace => aNamespace.ScriptingName ) ) {
 						throw new CustodianHelpers.NameNotUniqueException( lNewValue, lNamespace );
 					}
 				}

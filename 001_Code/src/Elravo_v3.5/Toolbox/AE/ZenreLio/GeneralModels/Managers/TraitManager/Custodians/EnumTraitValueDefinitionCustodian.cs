@@ -3,9 +3,8 @@ using System.Linq;
 
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
-using ZenreLio.GeneralModels.TextManager.Localization;
+using Elravo.ModelFramework.Utils;
 using ZalreZo.StaticUtils;
-using ZenreLio.GeneralModels.Macros.Localization;
 
 namespace ZenreLio.General.ModelCustomization.Tools
 {
@@ -46,11 +45,11 @@ namespace ZenreLio.General.ModelCustomization.Tools
                 val.TechnicalName = constructed;
 
                 //Assign highest value and highest sort index to new element.
-                var maxVal = etvd.Entries.Max(mdl => mdl.Value);
-                val.Value = maxVal;
+                var maxVal = etvd.Entries.Where(mdl => mdl != val).Select(mdl => mdl.Value).DefaultIfEmpty(-1).Max();
+                val.Value = maxVal + 1;
 
-                var maxSortIndex = etvd.Entries.Max(mdl => mdl.SortIndex);
-                val.SortIndex = maxSortIndex;
+                var maxSortIndex = etvd.Entries.Where(mdl => mdl != val).Select(mdl => mdl.SortIndex).DefaultIfEmpty(-1).Max();
+                val.SortIndex = maxSortIndex + 1;
             }
         }
     }

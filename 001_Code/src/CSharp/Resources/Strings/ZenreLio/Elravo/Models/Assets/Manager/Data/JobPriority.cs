@@ -4,6 +4,7 @@ namespace ZenreLio.Assets.Manager.Data
    {
       Urgent,
       Normal,
-      Background
+      Background,
+      AboveNormal = Urgent // the bucket keeps three queues: above normal goes with urgent
    }
 }

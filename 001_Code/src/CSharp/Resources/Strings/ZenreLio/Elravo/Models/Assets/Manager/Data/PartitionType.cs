@@ -4,6 +4,7 @@ namespace ZenreLio.Assets.Manager.Data
    {
       Managed,
       Mixed,
-      External
+      External,
+      Normal = Managed // files live in the partition's asset folder
    }
 }
