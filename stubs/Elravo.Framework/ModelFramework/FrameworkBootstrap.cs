@@ -29,6 +29,7 @@ namespace Elravo.ModelFramework
             {
                 RunClassConstructor(vType);
             }
+            RunClassConstructor(typeof(MacroOrder.MacroOrderManager));
             SchemaRegistry.Instance.Fill(vAssemblies);
             Custodians.Instance.Register(vAssemblies);
         }
