@@ -7,6 +7,7 @@ using ZalreZo.Logger;
 using ZalreZo.Manifests;
 using ZenreLio.General;
 using ZenreLio.General.ModelCustomization.Tools;
+using ZenreLio.Journeys;
 using ZenreLio.Tools;
 
 namespace ZenreLio.Example
@@ -24,6 +25,7 @@ namespace ZenreLio.Example
       Custodians.Instance.ActivateModel(lProject);
       ModelRepository.Instance.ChainingFinished(lProject);
       ProjectSetup.SetupProject(lProject);
+      SimulationManager.Instance.SetupAllJourneysAndRefresh();
       return lProject;
     }
 

@@ -98,6 +98,7 @@ namespace Elravo.Tools.StaticUtils
     public static class TypeInfoManager
     {
         private static readonly ConcurrentDictionary<Type, TypeInfo> sTypeInfos = new ConcurrentDictionary<Type, TypeInfo>();
+        private static readonly ConcurrentDictionary<string, Type> sTypeKeys = new ConcurrentDictionary<string, Type>();
 
         public static TypeInfo GetTypeInfo(Type aType)
         {
@@ -111,12 +112,22 @@ namespace Elravo.Tools.StaticUtils
             {
                 return null;
             }
+            Type vFound;
+            if (sTypeKeys.TryGetValue(aTypeKey, out vFound))
+            {
+                return vFound;
+            }
             string[] vParts = aTypeKey.Split(new[] { "::" }, StringSplitOptions.None);
             string vName = vParts[vParts.Length - 1];
             string vNamespace = vParts.Length > 1 ? vParts[0].Substring(vParts[0].LastIndexOf(':') + 1) : null;
             string vFullName = string.IsNullOrEmpty(vNamespace) ? vName : vNamespace + "." + vName;
             Type[] vTypes = AppDomain.CurrentDomain.GetAssemblies().SelectMany(GeneralUtils.GetLoadableTypes).ToArray();
-            return vTypes.FirstOrDefault(aT => aT.FullName == vFullName) ?? vTypes.FirstOrDefault(aT => aT.Name == vName && !aT.IsNested);
+            vFound = vTypes.FirstOrDefault(aT => aT.FullName == vFullName) ?? vTypes.FirstOrDefault(aT => aT.Name == vName && !aT.IsNested);
+            if (vFound != null)
+            {
+                sTypeKeys[aTypeKey] = vFound;
+            }
+            return vFound;
         }
 
         public class PropertyDoesNotExistException : Exception

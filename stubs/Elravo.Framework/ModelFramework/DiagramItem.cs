@@ -62,10 +62,11 @@ namespace Elravo.ModelFramework
             set { Custodians.Instance.SettingValue(this, "LocalizedStrings", mLocalizedStrings, value, aVal => mLocalizedStrings = aVal); }
         }
 
-        /// <summary>Text shown for the item: its display name unless the model has its own text.</summary>
+        /// <summary>The item's own (rich) text, localized like DisplayName.</summary>
         public virtual string Text
         {
-            get { return DisplayName; }
+            get { return Utils.LocalizationHelper.Instance.GetText(this, "Text"); }
+            set { Custodians.Instance.SettingValue(this, "Text", Text, value, aVal => Utils.LocalizationHelper.Instance.SetText(this, "Text", aVal)); }
         }
 
         public virtual IInterfaceSchema DiagramItemInterfaceSchema

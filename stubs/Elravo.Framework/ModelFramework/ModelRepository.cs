@@ -146,11 +146,27 @@ namespace Elravo.ModelFramework
             if (vOldRoot != null)
             {
                 UnchainingFinished(vOldRoot);
+                Forget(vOldRoot);
             }
             foreach (BaseModel vModel in vChained)
             {
                 vModel.NotifyChained(true);
                 ChainStateChanged?.Invoke(vModel, true);
+            }
+        }
+
+        /// <summary>The closed project's models no longer resolve by id: the new project's fixed-id folders are found, not the old ones.</summary>
+        private void Forget(BaseModel aRoot)
+        {
+            lock (mLock)
+            {
+                foreach (BaseModel vModel in Subtree(aRoot))
+                {
+                    if (mModels.TryGetValue(vModel.Id, out BaseModel vKnown) && vKnown == vModel)
+                    {
+                        mModels.Remove(vModel.Id);
+                    }
+                }
             }
         }
 

@@ -118,9 +118,9 @@ namespace Elravo.ModelFramework.Serialization
             Type vType = aValue.GetType();
             vElement.SetAttributeValue("t", TypeName(vType));
             TypeConverter vConverter = TypeDescriptor.GetConverter(vType);
-            if (aValue is string || aValue is Type || vType.IsPrimitive || vType.IsEnum || (vConverter.CanConvertTo(typeof(string)) && vConverter.CanConvertFrom(typeof(string)) && vConverter.GetType() != typeof(TypeConverter)))
+            if (aValue is string || aValue is Type || aValue is Elravo.Tools.StaticUtils.TypeInfo || vType.IsPrimitive || vType.IsEnum || (vConverter.CanConvertTo(typeof(string)) && vConverter.CanConvertFrom(typeof(string)) && vConverter.GetType() != typeof(TypeConverter)))
             {
-                vElement.Value = aValue is Type vTypeValue ? TypeName(vTypeValue) : vConverter.ConvertToInvariantString(aValue);
+                vElement.Value = aValue is Type vTypeValue ? TypeName(vTypeValue) : aValue is Elravo.Tools.StaticUtils.TypeInfo vTypeInfo ? TypeName(vTypeInfo.DotNetType) : vConverter.ConvertToInvariantString(aValue);
                 return vElement;
             }
             vElement.SetAttributeValue("k", "obj");
@@ -161,7 +161,7 @@ namespace Elravo.ModelFramework.Serialization
             }
             if (vKind != "obj")
             {
-                return typeof(Type).IsAssignableFrom(vType) ? ResolveType(aElement.Value) : TypeDescriptor.GetConverter(vType).ConvertFromInvariantString(aElement.Value);
+                return typeof(Type).IsAssignableFrom(vType) ? ResolveType(aElement.Value) : vType == typeof(Elravo.Tools.StaticUtils.TypeInfo) ? TypeInfoManager.GetTypeInfo(ResolveType(aElement.Value)) : TypeDescriptor.GetConverter(vType).ConvertFromInvariantString(aElement.Value);
             }
             object vResult = Activator.CreateInstance(vType, true);
             foreach (XElement vMemberElement in aElement.Elements("m"))

@@ -157,6 +157,7 @@ CREATE INDEX IF NOT EXISTS Assets_State ON Assets ( State );
                 return;
             }
 
+            SQLiteConnection.ClearPool(mConnection); // a pooled handle would keep a deleted database open (rebuild)
             mConnection.Close();
             mConnection.Dispose();
             mConnection = null;

@@ -1,7 +1,7 @@
 namespace ZenreLio.CustomExport
 {
-    public interface IRuleSet : ICRuleSetModel, ICPackages { }
-    public interface IPackage : ICPackageModel, ICTypeSelection { }
+    public interface IRuleSet : ICRuleSetModel, ICPackages, Elravo.ModelFramework.Localization.ICLocalizedStrings { }
+    public interface IPackage : ICPackageModel, ICTypeSelection, Elravo.ModelFramework.Localization.ICLocalizedStrings { }
     public interface IObjectDataLayout : ICObjectDataLayout, ICTypeLayouts, ICTypeSelection { }
     public interface IRuleSetsFolder : ICRuleSetsFolder { }
     public interface ITypeLayout : ICTypeLayout { }

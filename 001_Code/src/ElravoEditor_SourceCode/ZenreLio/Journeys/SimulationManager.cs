@@ -274,10 +274,10 @@ namespace ZenreLio.Journeys
 
 		private void FireJourneyWasEvaluated(Journey aJourney)
 		{
-			ApplicationManifest.GetUiDispatcher().BeginInvoke(new Action(() =>
+			ApplicationManifest.BeginInvokeUiDispatcher(new Action(() =>
 																{
 																	aJourney.PublicRaiseSafePropertyChanged(JourneyReevaluatedChangedProperty);
-																}));
+																}), DispatcherPriority.Normal);
 		}
 
 		/// <summary>
@@ -333,7 +333,10 @@ namespace ZenreLio.Journeys
 					{
 						if (lPrevJP != null)
 						{
-							DirectEvaluateJourneyPoint(lPrevJP);
+							using (new MissingMethodState(MissingMethodLookupModes.TakingAction, lPrevJP))
+							{
+								DirectEvaluateJourneyPoint(lPrevJP);
+							}
 						}
 
 						// AMB-3449
@@ -430,26 +433,26 @@ namespace ZenreLio.Journeys
 					if (batchedJourneyPoints.Count >= 5)
 					{
 						var updatePoints = new List<JourneyPoint>(batchedJourneyPoints);
-						ApplicationManifest.GetUiDispatcher().BeginInvoke(new Action(() =>
+						ApplicationManifest.BeginInvokeUiDispatcher(new Action(() =>
 							{
 								foreach (var jp in updatePoints)
 								{
 									jp.IsRefreshing = false;
 								}
-							}));
+							}), DispatcherPriority.Normal);
 						batchedJourneyPoints.Clear();
 					}
 				}
 
 				// update "isRefreshing" progress indicator
 				var updatePointsFinally = new List<JourneyPoint>(batchedJourneyPoints);
-				ApplicationManifest.GetUiDispatcher().BeginInvoke(new Action(() =>
+				ApplicationManifest.BeginInvokeUiDispatcher(new Action(() =>
 					{
 						foreach (var jp in updatePointsFinally)
 						{
 							jp.IsRefreshing = false;
 						}
-					}));
+					}), DispatcherPriority.Normal);
 				batchedJourneyPoints.Clear();
 
 				FireJourneyWasEvaluated(aJourney);
@@ -575,8 +578,7 @@ namespace ZenreLio.Journeys
 
 						if (aRaiseSafe == true)
 						{
-							ApplicationManifest.Instance.UiDispatcher.BeginInvoke(DispatcherPriority.Normal,
-																				new Action(() => aJourneyPoint.IsValidPath = lValue.Value));
+							ApplicationManifest.BeginInvokeUiDispatcher(new Action(() => aJourneyPoint.IsValidPath = lValue.Value), DispatcherPriority.Normal);
 						}
 						else
 						{
@@ -632,10 +634,10 @@ namespace ZenreLio.Journeys
 				{
 					if (LockManager.Instance.IsAcquired(aJourneyPoint))
 					{
-						ApplicationManifest.GetUiDispatcher().BeginInvoke(new Action(() =>
+						ApplicationManifest.BeginInvokeUiDispatcher(new Action(() =>
 						{
 							aJourneyPoint.OriginalExpression = expModel.Expression;
-						}));
+						}), DispatcherPriority.Normal);
 					}
 				}
 
@@ -1907,17 +1909,18 @@ namespace ZenreLio.Journeys
 								if (!HierarchicalModelHelper.IsSetAndSane(lJourney))
 									continue;
 
-								ApplicationManifest.GetUiDispatcher().Invoke(new Action(() =>
+								ApplicationManifest.InvokeUiDispatcher<object>(() =>
 								{
 									foreach (var jp in lJourney.JourneyPoints)
 									{
 										jp.IsRefreshing = true;
 									}
-								}));
+									return null;
+								}, DispatcherPriority.Normal);
 
 								BackgroundReevaluateJourney(lJourney);
 
-								ApplicationManifest.GetUiDispatcher().BeginInvoke(new Action(() => lJourney.Invalidate(HierarchicalListHelper.InvalidationType.Hierarchy)));
+								ApplicationManifest.BeginInvokeUiDispatcher(new Action(() => lJourney.Invalidate(HierarchicalListHelper.InvalidationType.Hierarchy)), DispatcherPriority.Normal);
 							}
 						}
 						catch (Exception lEx)

@@ -156,7 +156,7 @@ namespace ZenreLio.Story
 		public void OnGlobalVariablesModified(object aSender, EventArgs aArgs)
 		{
 			this.InvalidateDisplayNameCache();
-			ApplicationManifest.GetUiDispatcher().BeginInvoke(new Action(delegate
+			ApplicationManifest.BeginInvokeUiDispatcher(new Action(delegate
 			{
 				this.RaisePropertyChanged("Expression", false);
 			}), System.Windows.Threading.DispatcherPriority.Background);

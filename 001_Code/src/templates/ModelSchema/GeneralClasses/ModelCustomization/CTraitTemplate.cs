@@ -69,6 +69,7 @@ namespace ZenreLio.General.ModelCustomization
 			mChildrenInfos = new CustodianObservableDictionary<Elravo.ModelFramework.ModelReference<Elravo.ModelFramework.BusinessModel>, Elravo.ModelFramework.ChildInfo>(this, "ChildrenInfos");
 			mLocalizedStrings = new CustodianObservableModelDictionary<string, Elravo.ModelFramework.Localization.ElravoMultiLanguageText>(this, "LocalizedStrings");
 			#region Custom ctor
+			Elravo.ModelFramework.Utils.ExtensionMethods.DoInCustodianMode<TraitTemplate>(this, m => m.TraitLayer = TraitLayers.TraitTemplate);
 			#endregion Custom ctor
 		}
 		#endregion Constructors

@@ -89,7 +89,7 @@ namespace ZalreZo.Bootstrapping
                 // assemblies
                 foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    sb.AppendFormat("{0}   -> {1}\r\n", assembly.FullName, assembly.Location);
+                    sb.AppendFormat("{0}   -> {1}\r\n", assembly.FullName, assembly.IsDynamic ? "(dynamic)" : assembly.Location);
 
                     var referencedAssemblies = assembly.GetReferencedAssemblies();
 

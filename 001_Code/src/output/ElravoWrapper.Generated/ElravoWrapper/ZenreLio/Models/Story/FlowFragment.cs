@@ -253,7 +253,7 @@ namespace ZenreLio.Story
 
     public override void Dispose()
     {
-      this.mAttachments.ClearAndDispose();
+      this.mAttachments?.ClearAndDispose();
       WrappedDisposeMethods.WrappedDispose((IDisposable) this.mPreviewImageAsset, (Action) (() => this.PreviewImageAsset = (ModelDependency) null));
       WrappedDisposeMethods.WrappedDispose((IDisposable) this.mFeatureStorage, (Action) (() => this.FeatureStorage = (FeatureStorage) null));
       this.mChildrenInfos.ClearAndDispose();
