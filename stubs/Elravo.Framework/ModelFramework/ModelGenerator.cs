@@ -1,6 +1,9 @@
 // Replacement of the maker's framework, written from this project's callers.
 using System;
+using System.Linq;
+using System.Reflection;
 using Elravo.ModelFramework.Custodian;
+using Elravo.Tools.StaticUtils;
 
 namespace Elravo.ModelFramework
 {
@@ -28,7 +31,21 @@ namespace Elravo.ModelFramework
                 }
                 Custodians.Instance.CreateCandidate(vModel, aParent as IModelBase);
                 aInit?.Invoke(vModel);
+                CreateDependencies(vModel);
                 return vModel;
+            }
+        }
+
+        /// <summary>A model dependency property declared with its constraint attributes gets its (empty) dependency, unless the init set one.</summary>
+        private static void CreateDependencies(BaseModel aModel)
+        {
+            foreach (PropertyInfo vProperty in aModel.GetType().GetProperties().Where(aP => aP.PropertyType == typeof(ModelDependency) && aP.CanWrite && aP.IsDefined(typeof(ModelDependencyConstraintAttributeBase), true)))
+            {
+                Type[] vTypes = vProperty.GetCustomAttributes<ModelDependencyTypeConstraintAttribute>(true).FirstOrDefault()?.Types;
+                if (vProperty.GetValue(aModel) == null && aModel is IBusinessModel vParent)
+                {
+                    vProperty.SetValue(aModel, ModelDependencyCustodian.CreateModelDependency(vParent, vTypes?.Length == 1 ? TypeInfoManager.GetTypeInfo(vTypes[0]) : BaseModel.StaticTypeInfo, null));
+                }
             }
         }
 

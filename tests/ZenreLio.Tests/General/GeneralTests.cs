@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using Elravo.Editor.ProjectSettings;
 using Elravo.ModelFramework;
@@ -11,6 +13,7 @@ using Elravo.Wpf.Framework.Diagram;
 using Xunit;
 using ZenreLio.General;
 using ZenreLio.Assets;
+using ZenreLio.Assets.Manager;
 using ZenreLio.CustomExport;
 using ZenreLio.Entities;
 using ZenreLio.General.Filters;
@@ -164,6 +167,48 @@ namespace ZenreLio.Tests.General
       Assert.False(ModelFilterHelper.Match(lDialog, "Asset:[Image;]"));
       Assert.True(ModelFilterHelper.Match(lDialog, ""));
       Assert.False(ModelFilterHelper.Match(lDialog, (string)null));
+    }
+
+    [Fact]
+    public void ConflictSearchFindsMissingAssetsAndTraitValuesOutOfBounds()
+    {
+      var lProject = ZenreLio.Example.Program.NewProject();
+      var lFolder = lProject.Children.OfType<AssetsFolder>().Single();
+      string lProjectDir = Path.Combine(Path.GetTempPath(), "general-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(Path.Combine(lProjectDir, "Assets"));
+      File.WriteAllText(Path.Combine(lProjectDir, "Assets", "here.txt"), "present");
+      var lHere = Add<Asset>(lFolder, a => a.AssetFilename = "here.txt");
+      var lGone = Add<Asset>(lFolder, a => a.AssetFilename = "gone.txt");
+      var lFilter = new FindConflictsFilter { SearchIn = SearchConflictsIn.Missing2dAssets };
+      lFilter.Initialize();
+      try
+      {
+        AssetManager.Start(lProjectDir);
+        for (int i = 0; i < 100 && new[] { lHere, lGone }.Any(a => AssetManager.GetAssetState(a) == AssetStateEx.Pending || AssetManager.GetAssetState(a) == AssetStateEx.Working); i++)
+          Thread.Sleep(100);
+        Assert.False(lFilter.IsMatch(lHere));
+        Assert.True(lFilter.IsMatch(lGone));
+      }
+      finally
+      {
+        AssetManager.Stop();
+      }
+
+      var lTM = TraitManager.Instance;
+      var lMain = ModelRepository.Instance.GetModels<ModelTemplate>().Last(t => t.TechnicalName == "DefaultMainCharacterTemplate");
+      var lActors = lProject.Children.OfType<ActorsFolder>().Single();
+      var lEntity = ModelGenerator.Make<Entity>(lActors);
+      lActors.DoInCustodianMode(f => f.Children.Add(lEntity));
+      Custodians.Instance.ActivateModel(lEntity);
+      lTM.SwitchModelTemplate(lMain, lEntity);
+      var lAge = lMain.Features.SelectMany(f => f.Traits).Single(t => lTM.GetResolvedMetaData<string>(t, "TechnicalName", TraitOverrideMetaData.MetaDataTypes.Value) == "Age");
+      lTM.OverrideTraitDataValue(lAge, "MaxValue", 100.0, false);
+      lFilter = new FindConflictsFilter { SearchIn = SearchConflictsIn.FeatureValues };
+      lFilter.Initialize();
+      lTM.OverrideTraitDataValue(lEntity, new ModelReference<TraitOverride>(lTM.GetHomeFeatureTrait(lAge)), 42.0);
+      Assert.False(lFilter.IsMatch(lEntity));
+      lTM.OverrideTraitDataValue(lEntity, new ModelReference<TraitOverride>(lTM.GetHomeFeatureTrait(lAge)), 420.0);
+      Assert.True(lFilter.IsMatch(lEntity));
     }
 
     private static Pin AddPin(ConnectableModel aNode, bool aOutput)

@@ -6,6 +6,7 @@ using Elravo.ModelFramework.Custodian;
 using Elravo.ModelFramework.Utils;
 using Elravo.Wpf.Framework.Commands;
 using Xunit;
+using ZenreLio.Assets;
 using ZenreLio.Entities;
 using ZenreLio.General;
 using ZenreLio.General.ModelCustomization;
@@ -301,6 +302,105 @@ namespace ZenreLio.Tests.ModelCustomization
       lDefinition.Entries[1].TechnicalName = lDefinition.Entries[0].TechnicalName;
       Assert.Contains("TraitEnumValueDefinitionUniqueTechnicalNamesValidator", Messages(TM.ValidateTrait(lSex, "Definition")));
       Assert.NotEmpty(TM.GetEnumDefinitionViolations(lDefinition));
+    }
+
+    [Fact]
+    public void LocalizedNameTextCharsMinVersusMaxAndEnumEntryValidatorsReportTheirMessages()
+    {
+      ZenreLio.Example.Program.NewProject();
+      var lMain = Template("DefaultMainCharacterTemplate");
+      var lAccent = TM.GetHomeFeatureTrait(Trait(lMain, "Accent"));
+      TM.SetTextTraitValue(TM.GetHomeFeatureTrait(Trait(lMain, "Species")), "LocalizedName", "Kind");
+      Func<string, string[]> lName = aName =>
+      {
+        TM.SetTextTraitValue(lAccent, "LocalizedName", aName);
+        return Messages(TM.ValidateTrait(lAccent, "LocalizedName"));
+      };
+      Assert.Empty(lName("Dialect"));
+      Assert.Equal(new[] { "TraitLocalizedStringNonEmptyValidator" }, lName(""));
+      Assert.Equal(new[] { "TraitLocalizedStringUniqueValidator" }, lName("Kind"));
+
+      var lSpecies = Trait(lMain, "Species");
+      TM.OverrideTraitDataValue(lSpecies, "DisallowedChars", new List<char> { '#' }, false);
+      TM.SetTextTraitValue(lSpecies, "Value", "Elf");
+      Assert.Empty(TM.ValidateTrait(lSpecies, "Value"));
+      TM.SetTextTraitValue(lSpecies, "Value", "El#f");
+      Assert.Equal(new[] { "TraitLocalizedStringValidCharsValidator" }, Messages(TM.ValidateTrait(lSpecies, "Value")));
+
+      var lAge = Trait(lMain, "Age");
+      TM.OverrideTraitDataValue(lAge, "MinValue", 10.0, false);
+      TM.OverrideTraitDataValue(lAge, "MaxValue", 20.0, false);
+      Assert.Empty(TM.ValidateTrait(lAge, "MaxValue"));
+      TM.OverrideTraitDataValue(lAge, "MaxValue", 5.0, false);
+      Assert.Equal(new[] { "Elravo.ModelsEx.TraitValidators.Messages.TraitNumberMaximumVersusMinimumValidator.ContextMessage.Caption" },
+        TM.ValidateTrait(lAge, "MaxValue").Select(r => r.ContextMessageLId));   // its message is the minimum's, its context its own
+
+      var lSex = TM.GetHomeFeatureTrait(Trait(lMain, "Sex"));
+      var lEntries = TM.GetResolvedMetaData<EnumTraitValueDefinition>(lSex, "Definition", TraitOverrideMetaData.MetaDataTypes.Value).Entries;
+      Func<Action, string[]> lEnum = aBreak =>
+      {
+        var lDisplayName = lEntries[1].DisplayName;
+        var lTechnicalName = lEntries[1].TechnicalName;
+        var lValue = lEntries[1].Value;
+        aBreak();
+        var lResult = Messages(TM.ValidateTrait(lSex, "Definition"));
+        lEntries[1].DisplayName = lDisplayName;
+        lEntries[1].TechnicalName = lTechnicalName;
+        lEntries[1].Value = lValue;
+        return lResult;
+      };
+      Assert.Equal(new[] { "TraitEnumValueDefinitionUniqueDisplayNamesValidator" }, lEnum(() => lEntries[1].DisplayName = lEntries[0].DisplayName));
+      Assert.Equal(new[] { "TraitEnumValueDefinitionNonEmptyDisplayNamesValidator" }, lEnum(() => lEntries[1].DisplayName = ""));
+      Assert.Equal(new[] { "TraitEnumValueDefinitionNonEmptyTechnicalNamesValidator" }, lEnum(() => lEntries[1].TechnicalName = ""));
+      Assert.Equal(new[] { "TraitEnumValueDefinitionTechnicalNamesFormatValidator" }, lEnum(() => lEntries[1].TechnicalName = "9 lives"));
+      Assert.Equal(new[] { "TraitEnumValueDefinitionUniqueValuesValidator" }, lEnum(() => lEntries[1].Value = lEntries[0].Value));
+      Assert.Empty(Messages(TM.ValidateTrait(lSex, "Definition")));
+    }
+
+    [Fact]
+    public void ReferenceValidatorsCheckCountTypesTemplatesAndAssetKinds()
+    {
+      var lProject = ZenreLio.Example.Program.NewProject();
+      var lMain = Template("DefaultMainCharacterTemplate");
+      var lBasic = TM.GetHomeFeature(lMain.Features[0]);
+      Func<ulong, int, TraitOverride> lMake = (aBasicId, aRow) =>
+      {
+        var lTrait = TM.CreateFeatureTrait(lBasic, ModelRepository.Instance.GetModel<TraitOverride>(aBasicId), new System.Windows.Point(0, aRow));
+        TM.OverrideTraitDataValue(lTrait, "AllowedModelTypes", new List<Elravo.Tools.StaticUtils.TypeInfo> { Entity.StaticTypeInfo, Asset.StaticTypeInfo }, false);
+        TM.OverrideTraitDataValue(lTrait, "AllowedModelTemplates", new List<ModelReference<ModelTemplate>> { new ModelReference<ModelTemplate>(lMain) }, false);
+        TM.OverrideTraitDataValue(lTrait, "AllowedAssetCategories", global::ZalreZo.Data.FileCategory.Names.Image, false);
+        return lTrait;
+      };
+      Func<string, Asset> lAsset = aFilename =>
+      {
+        var lFolder = lProject.Children.OfType<AssetsFolder>().Single();
+        var lNew = ModelGenerator.Make<Asset>(lFolder, a => a.AssetFilename = aFilename);
+        lFolder.Children.Add(lNew);
+        return lNew;
+      };
+      var lSlot = lMake(TraitManager.BasicTraitIds.sReferenceSlotBasicTraitId, 5);
+      var lAssetKind = ModelDependencyConstraintViolationInfo.ViolationTypes.AssetMimeType;
+      Assert.Equal(ModelDependencyConstraintViolationInfo.ViolationTypes.None, TM.GetModelDependencyConstraintViolations(lSlot, lAsset("map.png")));
+      Assert.Equal(lAssetKind, TM.GetModelDependencyConstraintViolations(lSlot, lAsset("notes.txt")) & lAssetKind);
+
+      var lStrip = lMake(TraitManager.BasicTraitIds.sReferenceStripBasicTraitId, 6);
+      TM.OverrideTraitDataValue(lStrip, "MaxReferenceCount", 2, false);
+      Func<BaseModel[], string[]> lCheck = aTargets =>
+      {
+        var lCollection = ModelGenerator.Make<ReferenceStripTraitValueModelDependencyCollection>(lStrip);
+        foreach (var lTarget in aTargets)
+        {
+          var lDependency = ModelGenerator.Make<ModelDependency>(lCollection);
+          lDependency.CurrentModel = new ModelReference<BaseModel>(lTarget);
+          lCollection.ModelDependencies.Add(lDependency);
+        }
+        return Messages(TM.ValidateTrait(lStrip, lCollection));
+      };
+      Assert.Empty(lCheck(new BaseModel[] { NewEntity(lProject, lMain), lAsset("face.jpg") }));
+      Assert.Equal(new[] { "TraitReferenceStripValueMaximumReferenceCountValidator" }, lCheck(new BaseModel[] { NewEntity(lProject, lMain), NewEntity(lProject, lMain), NewEntity(lProject, lMain) }));
+      Assert.Equal(new[] { "TraitReferenceStripValueTypeConstraintValidator" }, lCheck(new BaseModel[] { lProject.Children.OfType<ActorsFolder>().Single() }));
+      Assert.Equal(new[] { "TraitReferenceStripValueAssetMimeTypeConstraintValidator" }, lCheck(new BaseModel[] { lAsset("notes.txt") }));
+      Assert.Equal(new[] { "TraitReferenceStripValueModelTemplateConstraintValidator" }, lCheck(new BaseModel[] { NewEntity(lProject, Template("DefaultSupportingCharacterTemplate")) }));
     }
   }
 }

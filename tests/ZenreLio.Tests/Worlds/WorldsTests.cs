@@ -131,12 +131,10 @@ namespace ZenreLio.Tests.Worlds
       return lAsset;
     }
 
-    /// <summary>An image item showing aAsset; the editor's framework gives a new model its dependency objects, the stand-in does not.</summary>
+    /// <summary>An image item showing aAsset.</summary>
     private static LocationImage NewImage(Location aLocation, Asset aAsset)
     {
       var lImage = CreateBusinessModelTransaction.CreateModel<LocationImage>(aLocation, false, null);
-      lImage.ImageAsset = ModelDependencyCustodian.CreateModelDependency(lImage, Asset.StaticTypeInfo, null);
-      lImage.PreviewImageAsset = ModelDependencyCustodian.CreateModelDependency(lImage, Asset.StaticTypeInfo, null);
       foreach (var lPoint in LocationHelper.RectToPoints(0, 0, 100, 50))
         lImage.Vertices.Add(WorldPoint.MakeWorldPoint(lPoint.X, lPoint.Y));
       lImage.ImageAsset.CurrentModel = new ModelReference<BaseModel>(aAsset);
@@ -162,6 +160,23 @@ namespace ZenreLio.Tests.Worlds
       Assert.Equal("Castle", lImage.DisplayName);
       Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 0.6f), lImage.BackgroundColor);
       Assert.Equal(lCastle.Id, lImage.PreviewImageAsset.CurrentModel.Id);
+    }
+
+    [Fact]
+    public void CreatedImageShowsItsAssetWithItsNameColourAndSize()
+    {
+      var lLocation = NewLocation(out Project lProject);
+      var lForest = NewAsset(lProject, "Forest", new Color(0, 0.5f, 0, 1));
+      var lImage = LocationHelper.CreateLocationImage(lLocation, new CreateLocationImageArgs(new Point(30, 40), Matrix.Identity, lForest, 200, 100), null);
+      Assert.Same(lLocation, lImage.Parent);
+      AssertPoint(30, 40, lImage.Position);
+      Assert.Equal(new[] { new Point(0, 0), new Point(200, 0), new Point(200, 100), new Point(0, 100) }, Vertices(lImage));
+      Assert.Equal(lForest.Id, lImage.ImageAsset.CurrentModel.Id);
+      Assert.Equal(lForest.Id, lImage.PreviewImageAsset.CurrentModel.Id);
+      Assert.Equal("Forest", lImage.DisplayName);
+      Assert.Equal(new Color(0, 0.5f, 0, 0), lImage.BackgroundColor);       // the asset's colour, the image's own alpha (0xc8e2e7: none)
+      Assert.Equal(new[] { 200, 100 }, new[] { lImage.CachedImageWidth, lImage.CachedImageHeight });   // no file: the size given
+      AssertPoint(100, 50, new Point(lImage.TransformPivotX, lImage.TransformPivotY));
     }
 
     [Fact]

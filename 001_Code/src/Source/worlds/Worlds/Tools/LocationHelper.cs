@@ -563,7 +563,7 @@ namespace ZenreLio.Worlds.Tools
 
 			List<WorldPoint> shapePoints;
 			Point topLeft;
-			TransformPoints(aArgs.ShapeType, new Matrix(), aArgs.WorldPoints, out topLeft, out shapePoints);
+			TransformPoints(aArgs.ShapeType, Matrix.Identity, aArgs.WorldPoints, out topLeft, out shapePoints);
 
 			var result = CreateWorldsItemWrapped<LocationImage>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft), null);
 			var image = result;
