@@ -101,6 +101,20 @@ namespace ZenreLio.Tests.VersionConversion
       Assert.False(Loaded<ZenreLio.Story.ProjectSettingsFlow>(lFlow).BuiltInScriptSupport);
     }
 
+    /// <summary>The schema-serializer twin ([VersionConverterBinding] + Upgrade) migrates a settings flow stored in the schema form (properties keyed by schema ids) at version 1.</summary>
+    [Fact]
+    public void ScriptingSchemaFormSettingsFlowUpgradedByBoundConverter()
+    {
+      var lFlow = SetBack(typeof(ZenreLio.Story.ProjectSettingsFlow), 1, aB => { aB.Properties.Remove("BuiltInScriptSupport"); Set(aB, "GridSize", 40f); });
+      var lStored = mStored.Models.Single(aM => aM.Guid == lFlow);
+      lStored.SchemaPropertyIds = Elravo.ModelFramework.Schema.SchemaRegistry.Instance.GetClassDescriptor(79, 1).Properties.Where(aP => lStored.Properties.Properties.ContainsKey(aP.Value.Name)).ToDictionary(aP => aP.Value.Name, aP => aP.Key);
+      Load(46);
+      var lLoaded = Loaded<ZenreLio.Story.ProjectSettingsFlow>(lFlow);
+      Assert.False(lLoaded.BuiltInScriptSupport);
+      Assert.Equal(40f, lLoaded.GridSize);
+      Assert.NotNull(lLoaded.Parent);
+    }
+
     /// <summary>Runner rules: converters run only below the class's version and only for save files up to their MaxFromSaveFileVersion.</summary>
     [Fact]
     public void CurrentModelsAndNewerSaveFilesLoadUnchanged()

@@ -4,11 +4,14 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Media;
+using Elravo.Localization;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
 using Elravo.Wpf.Framework.Commands;
 using Elravo.Wpf.Framework.Commands.Edit;
 using Xunit;
+using ZalreZo.Localization;
+using ZalreZo.Manifests;
 using ZenreLio.Assets;
 using ZenreLio.Assets.Manager;
 using ZenreLio.General;
@@ -186,26 +189,43 @@ namespace ZenreLio.Tests.Worlds
       var lZone = NewRectangle(lLocation, 0, 0, 10, 10);
       var lText = LocationHelper.CreateLocationText(lLocation, new CreateTextArgs(new Point(0, 0), LocationHelper.RectToPoints(0, 0, 10, 10), Matrix.Identity, 10, 10), null);
       var lSorted = LocationHelper.RequestComputedLocationHierarchyItems(lLocation);
+      var lTexts = ApplicationManifest.Instance.TextRepository;                 // the anchor caption, in the current language
+      var lCulture = lTexts.CurrentCulture;
+      var lAddedLanguage = lTexts.Setup.FindLanguage(lCulture) == null;
+      if (lAddedLanguage)
+        lTexts.Setup.AddLanguage(lCulture, true);
+      var lCaption = new MultiLanguageText { Key = LIds.ZenreLio.Worlds.LocationItemAnchor._Self_.Default };
+      lCaption.SetString(lTexts.Setup.FindLanguage(lCulture).LanguageId, "Anchor {0}");
+      lTexts.Add(lCaption);
+      try
+      {
+        var lFirst = LocationHelper.CreateAnchorWrapped(lText, new Point(5, 5));
+        var lSecond = LocationHelper.CreateAnchorWrapped(lText, new Point(7, 1));
+        Assert.Equal(new[] { lFirst, lSecond }, lText.Anchors);
+        Assert.Same(lText, lFirst.Parent);
+        Assert.Equal(new Point(5, 5), lFirst.AnchorPosition);
+        Assert.Equal(new[] { "Anchor 1", "Anchor 2" }, new[] { lFirst.DisplayName, lSecond.DisplayName });   // numbered by place among the owner's anchors
+        Assert.True(ModelRepository.Instance.IsChained(lFirst));
+        var lOrder = lSorted.Cast<object>().ToList();
+        Assert.Equal(4, lOrder.Count);
+        Assert.True(lOrder.IndexOf(lZone) > lOrder.IndexOf(lFirst) && lOrder.IndexOf(lZone) > lOrder.IndexOf(lSecond));   // anchors sort with their text, above the zone
 
-      var lFirst = LocationHelper.CreateAnchorWrapped(lText, new Point(5, 5));
-      var lSecond = LocationHelper.CreateAnchorWrapped(lText, new Point(7, 1));
-      Assert.Equal(new[] { lFirst, lSecond }, lText.Anchors);
-      Assert.Same(lText, lFirst.Parent);
-      Assert.Equal(new Point(5, 5), lFirst.AnchorPosition);
-      Assert.Equal("ZenreLio.Worlds.LocationItemAnchor._Self_.Default", lSecond.DisplayName);   // "... 2" with the text packages
-      Assert.True(ModelRepository.Instance.IsChained(lFirst));
-      var lOrder = lSorted.Cast<object>().ToList();
-      Assert.Equal(4, lOrder.Count);
-      Assert.True(lOrder.IndexOf(lZone) > lOrder.IndexOf(lFirst) && lOrder.IndexOf(lZone) > lOrder.IndexOf(lSecond));   // anchors sort with their text, above the zone
-
-      LocationHelper.DeleteAnchorWrapped(lFirst);
-      Assert.Equal(new[] { lSecond }, lText.Anchors);
-      Assert.False(ModelRepository.Instance.IsChained(lFirst));
-      Assert.DoesNotContain(lFirst, lSorted.Cast<object>());
-      LocationHelper.DeleteAllAnchorsOn(lText);
-      Assert.Empty(lText.Anchors);
-      Assert.Equal(2, lSorted.Cast<object>().Count());
-      LocationHelper.ReleaseComputedLocationHierarchyItems(lLocation);
+        LocationHelper.DeleteAnchorWrapped(lFirst);
+        Assert.Equal(new[] { lSecond }, lText.Anchors);
+        Assert.False(ModelRepository.Instance.IsChained(lFirst));
+        Assert.DoesNotContain(lFirst, lSorted.Cast<object>());
+        Assert.Equal("Anchor 1", lSecond.DisplayName);                        // the one left moves up
+        LocationHelper.DeleteAllAnchorsOn(lText);
+        Assert.Empty(lText.Anchors);
+        Assert.Equal(2, lSorted.Cast<object>().Count());
+        LocationHelper.ReleaseComputedLocationHierarchyItems(lLocation);
+      }
+      finally
+      {
+        ((Dictionary<string, MultiLanguageText>)typeof(ApplicationTextRepository).GetField("mTexts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lTexts)).Remove(lCaption.Key);
+        if (lAddedLanguage)
+          lTexts.Setup.Languages.Remove(lCulture.LCID);
+      }
     }
 
     [Fact]
