@@ -16,11 +16,11 @@ using ZenreLio.Worlds;
 namespace ZenreLio.Tests.VersionConversion
 {
   /// <summary>A new project is written in the store's form, models in it are set back to an older version (or added at one), and loading runs the project's converters.</summary>
-  public class ConverterTests
+  public abstract class ConverterTestBase
   {
-    private readonly SerializedModelInformation mStored = ProjectStore.Write(ZenreLio.Example.Program.NewProject());
+    protected readonly SerializedModelInformation mStored = ProjectStore.Write(ZenreLio.Example.Program.NewProject());
 
-    private static PropertyContainer Bag(params object[] aNameValues)
+    protected static PropertyContainer Bag(params object[] aNameValues)
     {
       var lBag = new PropertyContainer();
       for (int i = 0; i < aNameValues.Length; i += 2)
@@ -29,7 +29,7 @@ namespace ZenreLio.Tests.VersionConversion
     }
 
     /// <summary>Adds a stored model of aType at aVersion; returns its guid.</summary>
-    private Guid Add(Type aType, int aVersion, params object[] aNameValues)
+    protected Guid Add(Type aType, int aVersion, params object[] aNameValues)
     {
       var lGuid = Guid.NewGuid();
       mStored.Models.Add(new StoredModel(TypeInfoManager.GetTypeInfo(aType).TypeKey, aVersion, lGuid, Bag(aNameValues)));
@@ -37,7 +37,7 @@ namespace ZenreLio.Tests.VersionConversion
     }
 
     /// <summary>Stores the first model of aType at aVersion (its bag changed by aEdit); returns its guid.</summary>
-    private Guid SetBack(Type aType, int aVersion, Action<PropertyContainer> aEdit)
+    protected Guid SetBack(Type aType, int aVersion, Action<PropertyContainer> aEdit)
     {
       int lIndex = mStored.Models.FindIndex(aM => aM.TypeKey == TypeInfoManager.GetTypeInfo(aType).TypeKey);
       var lOld = mStored.Models[lIndex];
@@ -46,21 +46,25 @@ namespace ZenreLio.Tests.VersionConversion
       return lOld.Guid;
     }
 
-    private static void Set(PropertyContainer aBag, string aName, object aValue)
+    protected static void Set(PropertyContainer aBag, string aName, object aValue)
     {
       aBag.Properties[aName] = new PropertyWrapper { Name = aName, Value = aValue };
     }
 
-    private BaseModel Load(int aSaveFileVersion)
+    protected BaseModel Load(int aSaveFileVersion)
     {
       return ProjectStore.Load(ProjectStore.FromXml(ProjectStore.ToXml(new SerializedModelInformation(mStored.Root, mStored.Models, aSaveFileVersion))));
     }
 
-    private static T Loaded<T>(Guid aGuid) where T : BaseModel
+    protected static T Loaded<T>(Guid aGuid) where T : BaseModel
     {
       return ModelRepository.Instance.GetModel(InstanceIdManager.MapPermanentGuid(aGuid)) as T;
     }
+  }
 
+  /// <summary>One converter per family, the schema-form twin, and the runner's rules.</summary>
+  public class ConverterTests : ConverterTestBase
+  {
     [Fact]
     public void GeneralOldSystemNameBecomesOptionalTechnicalName()
     {
