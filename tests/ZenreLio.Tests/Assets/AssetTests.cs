@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Elravo.ModelFramework;
+using Elravo.ModelFramework.Serialization;
 using Xunit;
 using ZalreZo;
 using ZalreZo.Data;
@@ -221,9 +222,12 @@ namespace ZenreLio.Tests.Assets
         AssetManager.CreateThumbnail(Path.Combine(lAssetsDir, "present.png"), 4242);   // a thumbnail of no asset
         AssetManager.Stop();
 
-        var lImported = AddAsset(lProject, "wide.png", lSource);
-        var lPresent = AddAsset(lProject, "present.png", null);
-        AssetManager.Start(lProjectDir);
+        AddAsset(lProject, "wide.png", lSource);
+        AddAsset(lProject, "present.png", null);
+        ProjectStore.Save(lProject, Path.Combine(lProjectDir, ZenreLio.Example.Program.ProjectFileName));
+        var lAssets = ZenreLio.Example.Program.OpenProject(lProjectDir).Children.OfType<AssetsFolder>().Single().Children.OfType<Asset>();   // the program's open path starts the manager
+        var lImported = lAssets.Single(aA => aA.AssetFilename == "wide.png");
+        var lPresent = lAssets.Single(aA => aA.AssetFilename == "present.png");
         for (int i = 0; i < 200 && !new[] { lImported, lPresent }.All(aA => AssetManager.GetAssetState(aA) == AssetStateEx.Ok && AssetManager.GetAvailableThumbnailIds(Guid.Empty).Contains(aA.Id)); i++)
           Thread.Sleep(100);
 

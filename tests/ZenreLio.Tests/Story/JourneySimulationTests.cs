@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
+using System.Windows.Threading;
 using Elravo.Editor.Journeys;
 using Elravo.Editor.Scripting;
 using Elravo.ModelFramework;
@@ -233,24 +233,28 @@ namespace ZenreLio.Tests.Story
       MakeFlow();
       var lPoints = Walk(0);
       SimulationManager.Instance.ReevalauateJourney(mJourney);
-      // the worker thread must not start while the test plays the interactive editor (no UI loop runs here)
-      var lQueue = typeof(SimulationManager).GetField("sDirtyBackgroundJourneys", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SimulationManager.Instance);
-      lock (lQueue)
+      // the test thread plays the editor's UI thread: interactive, its dispatcher serves the refresh thread's calls
+      var lManifest = ApplicationManifest.Instance;
+      var lUiDispatcher = lManifest.UiDispatcher;
+      lManifest.UiDispatcher = Dispatcher.CurrentDispatcher;
+      lManifest.IsInteractive = true;
+      try
       {
-        ApplicationManifest.Instance.IsInteractive = true;
-        try
+        ScriptingManager.Instance.StoreScript(mFragment.OutputPins[0], S("Game.gold = Game.gold + 2;"));
+        Assert.Equal(2, Gold(lPoints[1]));
+        for (int i = 0; i < 100 && lPoints[3].IsValidPath; i++)              // the background refresh: 2 > 5 fails
         {
-          ScriptingManager.Instance.StoreScript(mFragment.OutputPins[0], S("Game.gold = Game.gold + 2;"));
-        }
-        finally
-        {
-          ApplicationManifest.Instance.IsInteractive = false;
+          var lFrame = new DispatcherFrame();
+          lManifest.UiDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => lFrame.Continue = false));
+          Dispatcher.PushFrame(lFrame);
+          Thread.Sleep(50);
         }
       }
-      Assert.Equal(2, Gold(lPoints[1]));
-
-      for (int i = 0; i < 100 && lPoints[3].IsValidPath; i++)                // the background refresh: 2 > 5 fails
-        Thread.Sleep(50);
+      finally
+      {
+        lManifest.IsInteractive = false;
+        lManifest.UiDispatcher = lUiDispatcher;
+      }
       Assert.Equal(2, Gold(lPoints[3]));
       Assert.False(lPoints[3].IsValidPath);
     }

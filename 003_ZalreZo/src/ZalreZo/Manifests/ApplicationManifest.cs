@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Threading;
 using Elravo.Localization;
 using ZalreZo.Bootstrapping;
@@ -56,7 +57,22 @@ namespace ZalreZo.Manifests
             if (!IsUiLoopRunning || lDispatcher.CheckAccess())
                 return aFunc();
 
-            return (T)lDispatcher.Invoke(aPriority, aFunc);
+            // queued and awaited: Mono's Dispatcher.Invoke from another thread runs the call but never returns
+            T lResult = default(T);
+            Exception lError = null;
+            using (ManualResetEvent lDone = new ManualResetEvent(false))
+            {
+                lDispatcher.BeginInvoke(aPriority, new Action(() =>
+                {
+                    try { lResult = aFunc(); }
+                    catch (Exception lEx) { lError = lEx; }
+                    finally { lDone.Set(); }
+                }));
+                lDone.WaitOne();
+            }
+            if (lError != null)
+                throw lError;
+            return lResult;
         }
 
         /// <summary>
@@ -111,7 +127,7 @@ namespace ZalreZo.Manifests
         /// <summary>
         /// Dispatcher of the thread that loaded the manifest.
         /// </summary>
-        public Dispatcher UiDispatcher { get; private set; }
+        public Dispatcher UiDispatcher { get; set; }
 
         public WindowEnumerator WindowEnumerator { get; private set; }
 
