@@ -24,8 +24,8 @@ namespace ZenreLio.Tests.SelviRex
       return lDir;
     }
 
-    /// <summary>Runs the program with the arguments, feeds one line then closes its input; returns the log it wrote.</summary>
-    private static string Run(string aDir, string aArgs, out string aOutput)
+    /// <summary>Runs the program with the arguments, closes its input once aStartedLine is written (else after a while); returns the log it wrote.</summary>
+    private static string Run(string aDir, string aArgs, out string aOutput, string aStartedLine = null)
     {
       string lHome = Path.Combine(aDir, "home");
       var lInfo = new ProcessStartInfo("xvfb-run", "-a mono " + Path.Combine(aDir, "SelviRex.exe") + " " + aArgs)
@@ -36,9 +36,13 @@ namespace ZenreLio.Tests.SelviRex
       lInfo.EnvironmentVariables["HOME"] = lHome;
       using (var lProcess = Process.Start(lInfo))
       {
-        System.Threading.Thread.Sleep(1500);
+        string lEarly = "";
+        if (aStartedLine == null)
+          System.Threading.Thread.Sleep(1500);
+        while (aStartedLine != null && !lEarly.Contains(aStartedLine) && !lProcess.StandardOutput.EndOfStream)
+          lEarly += lProcess.StandardOutput.ReadLine() + "\n";
         lProcess.StandardInput.Close();
-        aOutput = lProcess.StandardOutput.ReadToEnd() + lProcess.StandardError.ReadToEnd();
+        aOutput = lEarly + lProcess.StandardOutput.ReadToEnd() + lProcess.StandardError.ReadToEnd();
         Assert.True(lProcess.WaitForExit(60000));
         Assert.Equal(0, lProcess.ExitCode);
       }
@@ -51,7 +55,7 @@ namespace ZenreLio.Tests.SelviRex
     {
       string lDir = CopyApp();
       File.WriteAllText(Path.Combine(lDir, "SelviRex.cfg"), "; trace level from the cfg file\r\n-loglevel 3\r\n");
-      string lLog = Run(lDir, "-con", out string lOutput);
+      string lLog = Run(lDir, "-con", out string lOutput, "AwsWorker#1 started");
 
       Assert.Contains("Loading Manifest from: " + lDir, lLog);
       Assert.Contains("Attaching to console window", lLog);          // a Trace line: -loglevel 3 came from the cfg
