@@ -247,6 +247,14 @@ namespace Elravo.ModelFramework
         CustodianObservableModelList<Pin> OutputPins { get; }
     }
 
+    [InterfaceId(37)]
+    public interface ICPin : IContract
+    {
+        IInterfaceSchema PinInterfaceSchema { get; }
+        [PropertyId(2)]
+        string Expression { get; set; }
+    }
+
     [InterfaceId(14)]
     public interface ICSystemName : IContract
     {

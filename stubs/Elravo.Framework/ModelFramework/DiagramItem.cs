@@ -168,7 +168,9 @@ namespace Elravo.ModelFramework
     }
 
     /// <summary>Input or output pin of a connectable model.</summary>
-    public class Pin : BusinessModel, IModelWithExpression
+    [ClassId(5)]
+    [Version(3)]
+    public class Pin : BusinessModel, IModelWithExpression, ICPin
     {
         public const string PinIndexProperty = "PinIndex";
 
@@ -181,7 +183,7 @@ namespace Elravo.ModelFramework
         public enum PropertyInterfaceID : ushort
         {
             DisplayName = 1,
-            Expression = 2
+            Expression = 37
         }
 
         private string mExpression = string.Empty;
@@ -204,6 +206,11 @@ namespace Elravo.ModelFramework
         {
             get { return mExpression; }
             set { Custodians.Instance.SettingValue(this, "Expression", mExpression, value, aVal => mExpression = aVal); }
+        }
+
+        public virtual IInterfaceSchema PinInterfaceSchema
+        {
+            get { return SchemaRegistry.Instance.GetInterfaceSchema(typeof(ICPin)); }
         }
     }
 
