@@ -170,7 +170,7 @@ namespace Elravo.ModelFramework
     /// <summary>Input or output pin of a connectable model.</summary>
     [ClassId(5)]
     [Version(3)]
-    public class Pin : BusinessModel, IModelWithExpression, ICPin
+    public class Pin : BusinessModel, IModelWithExpression, ICPin, ICDisplayName
     {
         public const string PinIndexProperty = "PinIndex";
 
@@ -211,6 +211,11 @@ namespace Elravo.ModelFramework
         public virtual IInterfaceSchema PinInterfaceSchema
         {
             get { return SchemaRegistry.Instance.GetInterfaceSchema(typeof(ICPin)); }
+        }
+
+        public virtual IInterfaceSchema DisplayNameInterfaceSchema
+        {
+            get { return SchemaRegistry.Instance.GetInterfaceSchema(typeof(ICDisplayName)); }
         }
     }
 

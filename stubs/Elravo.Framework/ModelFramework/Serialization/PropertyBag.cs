@@ -110,21 +110,22 @@ namespace Elravo.ModelFramework.Serialization
                     Type vEntryType = vEntry.GetType();
                     object vKey = vEntryType.GetProperty("Key").GetValue(vEntry);
                     object vValue = vEntryType.GetProperty("Value").GetValue(vEntry);
-                    vEntries.Add(new ProxyEntry(AsInfo(Encode(vKey, aRef, aGuids)), AsInfo(Encode(vValue, aRef, aGuids))));
+                    vEntries.Add(new ProxyEntry(AsInfo(Encode(vKey, aRef, aGuids), vKey), AsInfo(Encode(vValue, aRef, aGuids), vValue)));
                 }
                 return vEntries;
             }
             if (aValue is IEnumerable vItems)
             {
-                return vItems.Cast<object>().Select(aI => AsInfo(Encode(aI, aRef, aGuids))).ToList();
+                return vItems.Cast<object>().Select(aI => AsInfo(Encode(aI, aRef, aGuids), aI)).ToList();
             }
             MethodInfo vClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
             return vClone.Invoke(aValue, null);
         }
 
-        private static ProxyConversionInfo AsInfo(object aEncoded)
+        /// <summary>A collection held in an entry or element keeps its type (dictionary values of type object).</summary>
+        private static ProxyConversionInfo AsInfo(object aEncoded, object aValue)
         {
-            return aEncoded as ProxyConversionInfo ?? new ProxyConversionInfo(aEncoded);
+            return aEncoded as ProxyConversionInfo ?? new ProxyConversionInfo(aEncoded, aEncoded is List<ProxyConversionInfo> ? aValue.GetType() : null);
         }
 
         #endregion
@@ -214,7 +215,7 @@ namespace Elravo.ModelFramework.Serialization
             return aInformation.Models.First(aS => aBuilt.TryGetValue(aS.Guid, out BaseModel vModel) && vModel == aModel).Version;
         }
 
-        /// <summary>Field pass of one stored model: the instance (a dummy for a gone type) and its bag after the converters.</summary>
+        /// <summary>Field pass of one stored model: the instance (a dummy for a gone type), its bag after the converters and (aChain) the converters of its later passes.</summary>
         private static BaseModel Build(ConversionRunner aRunner, StoredModel aStored, bool aNewIds, out List<IVersionConverter> aChain, out PropertyContainer aBag)
         {
             aChain = new List<IVersionConverter>();
@@ -240,6 +241,11 @@ namespace Elravo.ModelFramework.Serialization
             int vVersion = vBackward == null ? SchemaVersionConversion.Upgrade(vType, aStored, aRunner.LogLines, out aBag) : aStored.Version;
             aChain = aRunner.Chain(vTypeInfo, vVersion, vBackward);
             aBag = aRunner.Convert(vModel, aChain, aBag);
+            if (vVersion > aStored.Version)
+            {
+                // the bound converters did the field pass; the post and custodian passes still run from the stored version
+                aChain = aRunner.Chain(vTypeInfo, aStored.Version, null);
+            }
             return vModel;
         }
 
@@ -380,6 +386,12 @@ namespace Elravo.ModelFramework.Serialization
                         return vId == 0 ? Activator.CreateInstance(vReferenceType) : Activator.CreateInstance(vReferenceType, vId);
                     }
                     return vModel;
+                }
+                if (vInfo.ProxyValue is List<ProxyConversionInfo> && vInfo.ValueType != null)
+                {
+                    object vCollection = CreateCollection(vInfo.ValueType, null, null);
+                    Fill(vCollection, vInfo.ProxyValue, aBuilt);
+                    return vCollection;
                 }
                 aStored = vInfo.ProxyValue;
             }

@@ -88,7 +88,8 @@ namespace Elravo.ModelFramework.VersionConversion
             List<IVersionConverter> vResult = new List<IVersionConverter>();
             SetLoadedVersion(aTypeInfo, aStoredVersion);
             IEnumerable<IVersionConverter> vPool = aBackward ?? Candidates(aTypeInfo.DotNetType).ToList();
-            int vTarget = aBackward != null ? int.MaxValue : aTypeInfo.Version;
+            // a model already at its class's version still takes the one step Loaded -> Loaded + 1 (post passes without a version change)
+            int vTarget = aBackward != null ? int.MaxValue : Math.Max(aTypeInfo.Version, aStoredVersion + 1);
             int vCurrent = aStoredVersion;
             while (vCurrent < vTarget)
             {
