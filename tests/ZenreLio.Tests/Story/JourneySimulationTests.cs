@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Threading;
@@ -8,6 +9,7 @@ using Elravo.Editor.Scripting;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
 using Elravo.ModelFramework.Locking;
+using Elravo.ModelFramework.Serialization;
 using Elravo.ModelFramework.Utils;
 using Elravo.Wpf.Framework.Commands;
 using Xunit;
@@ -225,6 +227,29 @@ namespace ZenreLio.Tests.Story
       var lRow = SimulationManager.Instance.GetJourneyPointSnapshotVariables(lPoints[1]).Single(v => v.ReferenceId == mGold.Id);
       Assert.Equal(100, lRow.InitialValue);
       Assert.Equal(110, lRow.Value);
+    }
+
+    [Fact]
+    public void OpeningAProjectRefreshesItsJourneys()
+    {
+      MakeFlow();
+      Walk(1);
+      string lDir = Path.Combine(Path.GetTempPath(), "journeys-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(lDir);
+      ProjectStore.Save(mProject, Path.Combine(lDir, ZenreLio.Example.Program.ProjectFileName));
+      try
+      {
+        ZenreLio.Example.Program.OpenProject(lDir);           // queues every journey on the refresh thread
+        var lPoints = ModelRepository.Instance.GetModels<Journey>().Single(aJ => aJ.JourneyPoints.Count == 4).JourneyPoints;
+        for (int i = 0; i < 100 && lPoints[3].IsValidPath; i++)
+          Thread.Sleep(50);
+        Assert.False(lPoints[3].IsValidPath);                                  // gold 10 > 5: the false exit is invalid
+        Assert.Contains(10, lPoints[1].CurrentValues.Values.Select(aV => aV.Item1));
+      }
+      finally
+      {
+        ZenreLio.Assets.Manager.AssetManager.Stop();
+      }
     }
 
     [Fact]
