@@ -14,7 +14,7 @@ using ZenreLio.Tools;
 
 namespace ZenreLio.Example
 {
-  /// <summary>Plays the editor's part: loads the manifest, starts the framework and the trait manager, makes a new project and prints its tree.</summary>
+  /// <summary>Plays the editor's part: loads the manifest, starts the framework and the trait manager, makes a new project or opens a stored one, and prints its tree.</summary>
   public static class Program
   {
     /// <summary>File of a project in its folder (the store's XML form); the folder also holds Assets.sqlite and the assets.</summary>

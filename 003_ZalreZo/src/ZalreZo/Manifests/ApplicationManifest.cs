@@ -125,7 +125,7 @@ namespace ZalreZo.Manifests
         public ApplicationState State { get; set; }
 
         /// <summary>
-        /// Dispatcher of the thread that loaded the manifest.
+        /// Dispatcher of the UI thread: the thread that loaded the manifest, unless the host that runs the UI loop sets it.
         /// </summary>
         public Dispatcher UiDispatcher { get; set; }
 
