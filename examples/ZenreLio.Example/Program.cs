@@ -34,16 +34,18 @@ namespace ZenreLio.Example
       var lProject = ModelGenerator.Make<Project>();
       Custodians.Instance.ActivateModel(lProject);
       ModelRepository.Instance.ChainingFinished(lProject);
+      TraitManager.Instance.PostLoadHandling();          // the basic traits, from which ProjectSetup's default features derive
       ProjectSetup.SetupProject(lProject);
       SimulationManager.Instance.SetupAllJourneysAndRefresh();
       return lProject;
     }
 
-    /// <summary>Opens the project stored in aProjectFolder: loads it (models stored at older versions are upgraded), starts the asset manager on the folder and refreshes all journeys.</summary>
+    /// <summary>Opens the project stored in aProjectFolder: loads it (models stored at older versions are upgraded), lets the trait manager find its basic traits, starts the asset manager on the folder and refreshes all journeys.</summary>
     public static Project OpenProject(string aProjectFolder)
     {
       StartFramework();
       var lProject = (Project)ProjectStore.Load(Path.Combine(aProjectFolder, ProjectFileName));
+      TraitManager.Instance.PostLoadHandling();
       AssetManager.Start(aProjectFolder);
       SimulationManager.Instance.SetupAllJourneysAndRefresh();
       return lProject;

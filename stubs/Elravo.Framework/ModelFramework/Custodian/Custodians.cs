@@ -305,7 +305,7 @@ namespace Elravo.ModelFramework.Custodian
             {
                 Record(new PropertyChangeRecord<T>(aModel, aPropertyName, aOldValue, aApplied, aSetter, aFlags));
             }
-            AdoptOwnedModels(aModel as HierarchicalModel, aPropertyName, aOldValue, aApplied, aFlags);
+            AdoptOwnedModels(aModel as HierarchicalModel, aPropertyName, aOldValue, aApplied);
             aModel.DoRaisePropertyChanged(aPropertyName);
             foreach (KeyValuePair<CustodianBase, string> vEntry in Collect(aModel))
             {
@@ -314,8 +314,8 @@ namespace Elravo.ModelFramework.Custodian
             return true;
         }
 
-        /// <summary>A model held in a property of its parent knows that property and shares the parent's chaining.</summary>
-        private static void AdoptOwnedModels(HierarchicalModel aOwner, string aPropertyName, object aOldValue, object aNewValue, CustodianPropertyFlag aFlags)
+        /// <summary>A model held in a property of its parent knows that property and shares the parent's chaining; a model without a parent is owned by the property it is set into, whatever flags the setter passes.</summary>
+        private static void AdoptOwnedModels(HierarchicalModel aOwner, string aPropertyName, object aOldValue, object aNewValue)
         {
             if (aOwner == null || aPropertyName == "Parent")
             {
@@ -326,7 +326,7 @@ namespace Elravo.ModelFramework.Custodian
                 ModelRepository.Instance.Unchaining(vOld);
                 ModelRepository.Instance.UnchainingFinished(vOld);
             }
-            if (aNewValue is HierarchicalModel vNew && (vNew.Parent == aOwner || (vNew.Parent == null && (aFlags & CustodianPropertyFlag.OwnedModel) != 0)))
+            if (aNewValue is HierarchicalModel vNew && (vNew.Parent == aOwner || vNew.Parent == null))
             {
                 if (vNew.Parent != aOwner)
                 {

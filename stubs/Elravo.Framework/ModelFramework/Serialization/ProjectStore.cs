@@ -1,10 +1,12 @@
 // Replacement of the maker's framework, written from this project's callers.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Xml.Linq;
 using Elravo.ModelFramework.Serialization.SnapshotSerializer;
 using Elravo.ModelFramework.VersionConversion;
@@ -85,7 +87,7 @@ namespace Elravo.ModelFramework.Serialization
             return new SerializedModelInformation(Guid.Parse((string)vRoot.Attribute("root")), vModels, (int)vRoot.Attribute("format"));
         }
 
-        /// <summary>null: no attribute; ref/list/dict: stored references and collections; plain values: text by type converter, else their public fields and settable properties.</summary>
+        /// <summary>null: no attribute; ref/list/dict: stored references and collections; plain values: text by type converter, map: a dictionary, else their public fields and settable properties (immutable values: their fields).</summary>
         private static XElement WriteValue(string aTag, object aValue)
         {
             XElement vElement = new XElement(aTag);
@@ -121,6 +123,15 @@ namespace Elravo.ModelFramework.Serialization
             if (aValue is string || aValue is Type || aValue is Elravo.Tools.StaticUtils.TypeInfo || vType.IsPrimitive || vType.IsEnum || (vConverter.CanConvertTo(typeof(string)) && vConverter.CanConvertFrom(typeof(string)) && vConverter.GetType() != typeof(TypeConverter)))
             {
                 vElement.Value = aValue is Type vTypeValue ? TypeName(vTypeValue) : aValue is Elravo.Tools.StaticUtils.TypeInfo vTypeInfo ? TypeName(vTypeInfo.DotNetType) : vConverter.ConvertToInvariantString(aValue);
+                return vElement;
+            }
+            if (aValue is IDictionary vMap)
+            {
+                vElement.SetAttributeValue("k", "map");
+                foreach (DictionaryEntry vEntry in vMap)
+                {
+                    vElement.Add(new XElement("e", WriteValue("key", vEntry.Key), WriteValue("val", vEntry.Value)));
+                }
                 return vElement;
             }
             vElement.SetAttributeValue("k", "obj");
@@ -159,11 +170,20 @@ namespace Elravo.ModelFramework.Serialization
             {
                 throw new FormatException("Unknown stored type " + vTypeName);
             }
+            if (vKind == "map")
+            {
+                IDictionary vMap = (IDictionary)Activator.CreateInstance(vType, true);
+                foreach (XElement vEntry in aElement.Elements("e"))
+                {
+                    vMap[ReadValue(vEntry.Element("key"))] = ReadValue(vEntry.Element("val"));
+                }
+                return vMap;
+            }
             if (vKind != "obj")
             {
                 return typeof(Type).IsAssignableFrom(vType) ? ResolveType(aElement.Value) : vType == typeof(Elravo.Tools.StaticUtils.TypeInfo) ? TypeInfoManager.GetTypeInfo(ResolveType(aElement.Value)) : TypeDescriptor.GetConverter(vType).ConvertFromInvariantString(aElement.Value);
             }
-            object vResult = Activator.CreateInstance(vType, true);
+            object vResult = IsImmutable(vType) ? FormatterServices.GetUninitializedObject(vType) : Activator.CreateInstance(vType, true);
             foreach (XElement vMemberElement in aElement.Elements("m"))
             {
                 MemberInfo vMember = Members(vType).FirstOrDefault(aM => aM.Name == (string)vMemberElement.Attribute("n"));
@@ -180,11 +200,20 @@ namespace Elravo.ModelFramework.Serialization
             return vResult;
         }
 
-        /// <summary>Public instance fields and public read/write properties.</summary>
+        /// <summary>Public instance fields and public read/write properties; of an immutable value (no parameterless constructor) its instance fields.</summary>
         private static IEnumerable<MemberInfo> Members(Type aType)
         {
+            if (IsImmutable(aType))
+            {
+                return aType.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            }
             return aType.GetFields(BindingFlags.Public | BindingFlags.Instance).Cast<MemberInfo>()
                 .Concat(aType.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(aP => aP.CanRead && aP.CanWrite && aP.GetSetMethod() != null && aP.GetIndexParameters().Length == 0));
+        }
+
+        private static bool IsImmutable(Type aType)
+        {
+            return !aType.IsValueType && aType.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) == null;
         }
 
         private static string TypeName(Type aType)

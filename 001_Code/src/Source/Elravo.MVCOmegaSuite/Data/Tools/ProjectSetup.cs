@@ -113,9 +113,6 @@ namespace ZenreLio.Tools
             modelCustomizationRoot.DoInCustodianMode(parent => parent.Children.Add(features));
             Custodians.Instance.ActivateModel(features);
 
-            // the default features derive from the basic traits, which the trait manager creates on start
-            TraitManager.Instance.PostLoadHandling();
-
             FeatureBlueprint featurebasic;
             FeatureBlueprint featureExtended;
 
