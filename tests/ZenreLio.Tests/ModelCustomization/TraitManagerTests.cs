@@ -5,6 +5,7 @@ using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
 using Elravo.ModelFramework.Utils;
 using Elravo.Wpf.Framework.Commands;
+using Elravo.Wpf.Framework.Commands.Edit;
 using Xunit;
 using ZenreLio.Assets;
 using ZenreLio.Entities;
@@ -256,6 +257,20 @@ namespace ZenreLio.Tests.ModelCustomization
         TM.GetModelDependencyConstraintViolations(lFriend, NewEntity(lProject, Template("DefaultSupportingCharacterTemplate"))));
       Assert.NotEqual(lNone, TM.GetModelDependencyConstraintViolations(lFriend, lProject.Children.OfType<ActorsFolder>().Single())
         & ModelDependencyConstraintViolationInfo.ViolationTypes.ModelType);
+    }
+
+    [Fact]
+    public void NewTemplatesInATypedFolderGetUniqueNamesAndServeAsModelTemplates()
+    {
+      var lProject = ZenreLio.Example.Program.NewProject();
+      var lFolder = (HierarchicalModel)Template("DefaultMainCharacterTemplate").Parent;
+      var lNew = Enumerable.Range(0, 3).Select(i => CreateBusinessModelTransaction.CreateModel<ModelTemplate>(lFolder, false, null)).ToList();
+      Assert.Equal(new[] { "ModelTemplate", "ModelTemplate__2_", "ModelTemplate__3_" }, lNew.Select(t => t.TechnicalName));   // from the display names
+      Assert.Equal(new[] { "ModelTemplate", "ModelTemplate (2)", "ModelTemplate (3)" }, lNew.Select(t => t.DisplayName));
+      foreach (var lTemplate in lNew)
+      {
+        Assert.Equal(lTemplate.Id, NewEntity(lProject, lTemplate).FeatureStorage.OriginTemplate.Id);
+      }
     }
 
     [Fact]

@@ -21,6 +21,7 @@ namespace Elravo.ModelFramework.Custodian
         private readonly Dictionary<Tuple<Type, string>, CustodianBase[]> mAttached = new Dictionary<Tuple<Type, string>, CustodianBase[]>();
         private readonly List<CustodianModes> mModes = new List<CustodianModes>();
         private readonly List<CustodianStates> mStates = new List<CustodianStates>();
+        private readonly List<BaseModel> mMaking = new List<BaseModel>();
         private readonly object mLock = new object();
 
         public static Custodians Instance
@@ -290,7 +291,7 @@ namespace Elravo.ModelFramework.Custodian
             List<KeyValuePair<CustodianBase, string>> vCustodians = Collect(aModel);
             foreach (KeyValuePair<CustodianBase, string> vEntry in vCustodians)
             {
-                if (vEntry.Key is ICustodianSettingValue vHook && vHook.SettingValue(aModel, aPropertyName, vEntry.Value, aOldValue, ref aApplied, aFlags) == CustodianResult.Skip)
+                if (vEntry.Key is ICustodianSettingValue vHook && !mMaking.Contains(aModel) && vHook.SettingValue(aModel, aPropertyName, vEntry.Value, aOldValue, ref aApplied, aFlags) == CustodianResult.Skip)
                 {
                     return false;
                 }
@@ -409,11 +410,16 @@ namespace Elravo.ModelFramework.Custodian
 
         #region Creation and activation
 
+        /// <summary>Lets the custodians give a model being made its first values; these are not checked as values of a live model are (the model is checked when it is placed).</summary>
         internal void CreateCandidate(BaseModel aModel, IModelBase aParent)
         {
-            foreach (KeyValuePair<ICustodianCreateCandidate, string> vHook in Hooks<ICustodianCreateCandidate>(aModel))
+            mMaking.Add(aModel);
+            using (new Scope(() => mMaking.Remove(aModel)))
             {
-                vHook.Key.CreateCandidate(aModel, aParent);
+                foreach (KeyValuePair<ICustodianCreateCandidate, string> vHook in Hooks<ICustodianCreateCandidate>(aModel))
+                {
+                    vHook.Key.CreateCandidate(aModel, aParent);
+                }
             }
         }
 
