@@ -274,6 +274,23 @@ namespace ZenreLio.Tests.ModelCustomization
     }
 
     [Fact]
+    public void SlotForOneTemplateRefusesAnotherAfterTheTemplatesEditSession()
+    {
+      var lProject = ZenreLio.Example.Program.NewProject();
+      var lMain = Template("DefaultMainCharacterTemplate");
+      var lSlot = TM.CreateFeatureTrait(TM.GetHomeFeature(lMain.Features[0]), ModelRepository.Instance.GetModel<TraitOverride>(TraitManager.BasicTraitIds.sReferenceSlotBasicTraitId), new System.Windows.Point(0, 5));
+      TM.OverrideTraitDataValue(lSlot, "AllowedModelTypes", new List<Elravo.Tools.StaticUtils.TypeInfo> { Entity.StaticTypeInfo }, false);
+      TM.OverrideTraitDataValue(lSlot, "AllowedModelTemplates", new List<ModelReference<ModelTemplate>> { new ModelReference<ModelTemplate>(lMain) }, false);
+      var lOther = NewEntity(lProject, Template("DefaultSupportingCharacterTemplate"));
+      var lRefused = ModelDependencyConstraintViolationInfo.ViolationTypes.ModelTemplate;
+      Assert.Equal(lRefused, TM.GetModelDependencyConstraintViolations(lSlot, lOther));
+      var lLock = TM.LockModelTemplate(lMain);
+      lLock.BeginEdit();
+      lLock.EndEditAsync(null);
+      Assert.Equal(lRefused, TM.GetModelDependencyConstraintViolations(lSlot, lOther));
+    }
+
+    [Fact]
     public void TraitTemplateEditSessionCommitsToFeatureTraits()
     {
       ZenreLio.Example.Program.NewProject();

@@ -87,7 +87,7 @@ namespace Elravo.ModelFramework.Serialization
 
         private static object Encode(object aValue, Func<BaseModel, ProxyConversionInfo> aRef, Dictionary<ulong, Guid> aGuids)
         {
-            if (aValue == null || aValue is string || aValue is Type || aValue.GetType().IsValueType)
+            if (aValue == null || aValue is string || aValue is Type || aValue is TypeInfo || aValue.GetType().IsValueType)
             {
                 return aValue;
             }
