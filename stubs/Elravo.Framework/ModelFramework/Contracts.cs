@@ -140,9 +140,8 @@ namespace Elravo.ModelFramework
         IInterfaceSchema ShortIdInterfaceSchema { get; }
     }
 
-    public interface IModelWithOptTechnicalName
+    public interface IModelWithOptTechnicalName : ICOptTechnicalName
     {
-        string OptTechnicalName { get; set; }
     }
 
     [InterfaceId(5)]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Elravo.ModelFramework;
@@ -44,6 +45,15 @@ namespace ZenreLio.Tests.VersionConversion
       aEdit(lOld.Properties);
       mStored.Models[lIndex] = new StoredModel(lOld.TypeKey, aVersion, lOld.Guid, lOld.Properties);
       return lOld.Guid;
+    }
+
+    /// <summary>Adds a stored model of aType as a child of the first stored aParentType; returns its guid.</summary>
+    protected Guid AddChild(Type aParentType, Type aType, int aVersion, params object[] aNameValues)
+    {
+      var lGuid = Add(aType, aVersion, aNameValues);
+      var lParent = mStored.Models.First(aM => aM.TypeKey == TypeInfoManager.GetTypeInfo(aParentType).TypeKey);
+      ((List<ProxyConversionInfo>)lParent.Properties.Properties["Children"].Value).Add(new ProxyConversionInfo(lGuid, aType));
+      return lGuid;
     }
 
     protected static void Set(PropertyContainer aBag, string aName, object aValue)

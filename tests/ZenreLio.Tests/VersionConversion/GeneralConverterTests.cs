@@ -8,6 +8,7 @@ using Elravo.ModelFramework.Serialization;
 using Xunit;
 using ZenreLio.Assets;
 using ZenreLio.General;
+using ZenreLio.General.Filters;
 using ZenreLio.Notes;
 using ZenreLio.Story;
 
@@ -52,6 +53,19 @@ namespace ZenreLio.Tests.VersionConversion
       Assert.Equal(3.0, lLoaded.ZIndex);
       Assert.Equal(new Size(200, 100), lLoaded.Size);
       Assert.Equal("Old note", Loaded<Comment>(lComment).Text);
+    }
+
+    /// <summary>Two dialogs at version 1 in the story folder with one SystemName: each opens with it as its optional technical name, and the conflict search reports the pair.</summary>
+    [Fact]
+    public void OldDialogSystemNamesBecomeDuplicatedTechnicalNames()
+    {
+      var lOne = AddChild(typeof(StoryFolder), typeof(Dialog), 1, "SystemName", "Intro");
+      var lTwo = AddChild(typeof(StoryFolder), typeof(Dialog), 1, "SystemName", "Intro");
+      Load(45);
+      Assert.Equal("Intro", Loaded<Dialog>(lOne).OptTechnicalName);
+      var lFilter = new FindConflictsFilter { SearchIn = SearchConflictsIn.DuplicatedTechnicalName };
+      lFilter.Initialize();
+      Assert.True(lFilter.IsMatch(Loaded<Dialog>(lTwo)));
     }
   }
 }

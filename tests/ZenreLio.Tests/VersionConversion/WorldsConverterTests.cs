@@ -17,15 +17,6 @@ namespace ZenreLio.Tests.VersionConversion
   /// <summary>Worlds: locations from version 1 and in the schema form at 8, zone fill and outline (the Entity portrait rename is checked at the end of the Entity chain in ModelCustomizationConverterTests).</summary>
   public class WorldsConverterTests : ConverterTestBase
   {
-    /// <summary>Adds a stored model of aType as a child of the first stored aParentType; returns its guid.</summary>
-    private Guid AddChild(Type aParentType, Type aType, int aVersion, params object[] aNameValues)
-    {
-      var lGuid = Add(aType, aVersion, aNameValues);
-      var lParent = mStored.Models.First(aM => aM.TypeKey == TypeInfoManager.GetTypeInfo(aParentType).TypeKey);
-      ((List<ProxyConversionInfo>)lParent.Properties.Properties["Children"].Value).Add(new ProxyConversionInfo(lGuid, aType));
-      return lGuid;
-    }
-
     /// <summary>An asset in the project and the stored dependency (an old background image) that points to it; returns the dependency's guid.</summary>
     private Guid AddAssetDependency()
     {
