@@ -5,6 +5,7 @@ using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
 using Elravo.ModelFramework.Utils;
 using Elravo.Wpf.Framework.Commands;
+using Elravo.Wpf.Framework.Commands.Edit;
 using Xunit;
 using ZenreLio.Assets;
 using ZenreLio.Entities;
@@ -256,6 +257,37 @@ namespace ZenreLio.Tests.ModelCustomization
         TM.GetModelDependencyConstraintViolations(lFriend, NewEntity(lProject, Template("DefaultSupportingCharacterTemplate"))));
       Assert.NotEqual(lNone, TM.GetModelDependencyConstraintViolations(lFriend, lProject.Children.OfType<ActorsFolder>().Single())
         & ModelDependencyConstraintViolationInfo.ViolationTypes.ModelType);
+    }
+
+    [Fact]
+    public void NewTemplatesInATypedFolderGetUniqueNamesAndServeAsModelTemplates()
+    {
+      var lProject = ZenreLio.Example.Program.NewProject();
+      var lFolder = (HierarchicalModel)Template("DefaultMainCharacterTemplate").Parent;
+      var lNew = Enumerable.Range(0, 3).Select(i => CreateBusinessModelTransaction.CreateModel<ModelTemplate>(lFolder, false, null)).ToList();
+      Assert.Equal(new[] { "ModelTemplate", "ModelTemplate__2_", "ModelTemplate__3_" }, lNew.Select(t => t.TechnicalName));   // from the display names
+      Assert.Equal(new[] { "ModelTemplate", "ModelTemplate (2)", "ModelTemplate (3)" }, lNew.Select(t => t.DisplayName));
+      foreach (var lTemplate in lNew)
+      {
+        Assert.Equal(lTemplate.Id, NewEntity(lProject, lTemplate).FeatureStorage.OriginTemplate.Id);
+      }
+    }
+
+    [Fact]
+    public void SlotForOneTemplateRefusesAnotherAfterTheTemplatesEditSession()
+    {
+      var lProject = ZenreLio.Example.Program.NewProject();
+      var lMain = Template("DefaultMainCharacterTemplate");
+      var lSlot = TM.CreateFeatureTrait(TM.GetHomeFeature(lMain.Features[0]), ModelRepository.Instance.GetModel<TraitOverride>(TraitManager.BasicTraitIds.sReferenceSlotBasicTraitId), new System.Windows.Point(0, 5));
+      TM.OverrideTraitDataValue(lSlot, "AllowedModelTypes", new List<Elravo.Tools.StaticUtils.TypeInfo> { Entity.StaticTypeInfo }, false);
+      TM.OverrideTraitDataValue(lSlot, "AllowedModelTemplates", new List<ModelReference<ModelTemplate>> { new ModelReference<ModelTemplate>(lMain) }, false);
+      var lOther = NewEntity(lProject, Template("DefaultSupportingCharacterTemplate"));
+      var lRefused = ModelDependencyConstraintViolationInfo.ViolationTypes.ModelTemplate;
+      Assert.Equal(lRefused, TM.GetModelDependencyConstraintViolations(lSlot, lOther));
+      var lLock = TM.LockModelTemplate(lMain);
+      lLock.BeginEdit();
+      lLock.EndEditAsync(null);
+      Assert.Equal(lRefused, TM.GetModelDependencyConstraintViolations(lSlot, lOther));
     }
 
     [Fact]
