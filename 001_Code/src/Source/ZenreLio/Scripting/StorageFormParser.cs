@@ -3,7 +3,7 @@ namespace Elravo.Editor.Scripting
 {
 	/// \addtogroup Scripting
 	/// @{
-	/// Class that allows to find the "{ns}.{var}" identifiers of a storage-form script, e.g. "{Default}.{myvar}" gives "Default" and "myvar".
+	/// Class that allows to parse expressions like "ElravoGlobalVariables.Default.{myvar}" to retrieve "Default" and "myvar".
 	public class StorageFormParser
 	{
 		public enum State
@@ -49,7 +49,8 @@ namespace Elravo.Editor.Scripting
 				case State.Namespace:
 					if( ch == '{' )
 					{
-						IdentifierStartIdx = CurrentIndex + 1;
+						CurrentState = State.Reading;
+						IdentifierStartIdx = -1;
 					}
 					else if( ch == '}' )
 					{
@@ -59,8 +60,8 @@ namespace Elravo.Editor.Scripting
 				case State.Separator:
 					if( ch != '.' )
 					{
-						CurrentState = ch == '{' ? State.Namespace : State.Reading;
-						IdentifierStartIdx = ch == '{' ? CurrentIndex + 1 : -1;
+						CurrentState = State.Reading;
+						IdentifierStartIdx = -1;
 					}
 					else
 					{
@@ -82,8 +83,8 @@ namespace Elravo.Editor.Scripting
 				case State.Variable:
 					if( ch == '{' )
 					{
-						CurrentState = State.Namespace;
-						IdentifierStartIdx = CurrentIndex + 1;
+						CurrentState = State.Reading;
+						IdentifierStartIdx = -1;
 					}
 					else if( ch == '}' )
 					{
