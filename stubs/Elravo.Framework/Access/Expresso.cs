@@ -111,8 +111,9 @@ namespace Access
         #region Execution
 
         /// <summary>
-        /// Runs the script and returns the value of its last statement; an error gives a Variable of type Error
-        /// (message in Capi.ArtGetLastError()). With aDryRun the store is left as it was.
+        /// Runs the script and returns the value of its last statement (true for a script with no statement, as an empty
+        /// condition holds); an error gives a Variable of type Error (message in Capi.ArtGetLastError()). With aDryRun the
+        /// store is left as it was.
         /// </summary>
         public static Variable Execute(string aScript, bool aDryRun)
         {
@@ -121,7 +122,7 @@ namespace Access
                 VariableStore lBefore = aDryRun ? Repository.Active.Clone() : null;
                 try
                 {
-                    Variable lResult = new Variable();
+                    Variable lResult = new Variable(true);
                     foreach (var lStatement in SplitTopLevel(Scan(aScript ?? string.Empty), ";"))
                     {
                         if (lStatement.Count > 0)

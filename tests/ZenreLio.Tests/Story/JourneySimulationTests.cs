@@ -133,6 +133,19 @@ namespace ZenreLio.Tests.Story
     }
 
     [Fact]
+    public void AStepThroughAPinWithNoConditionIsValid()
+    {
+      MakeFlow();
+      var lTarget = Add<FlowFragment>((StoryFolder)mFragment.Parent);
+      var lOpen = AddPin(lTarget, false);                                    // an input pin with no condition
+      Walk(0);
+      var lAtOpen = AddPoint(lOpen, JourneyPointTypes.Pin);
+
+      SimulationManager.Instance.ReevalauateJourney(mJourney);
+      Assert.True(lAtOpen.IsValidPath);
+    }
+
+    [Fact]
     public void AddedStepIsEvaluatedAndBranchesArePredicted()
     {
       MakeFlow();

@@ -1479,7 +1479,7 @@ namespace ZenreLio.Journeys
 						else
 						{
 							if (lExpressionType == ExpressionType.Condition)
-								return lVarResult.Type == WeakDataType.Undefined || lVarResult.AsBoolean; // an empty condition holds
+								return lVarResult.AsBoolean;
 						}
 					}
 				}
