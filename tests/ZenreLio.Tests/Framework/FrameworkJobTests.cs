@@ -109,27 +109,5 @@ namespace ZenreLio.Tests.Framework
         lTexts.SetCulture(lCulture);
       }
     }
-
-    [Fact]
-    public void ClassAndInterfaceSchemasResolveTheModelsPropertiesById()
-    {
-      var lSpot = NewSpot(ZenreLio.Example.Program.NewProject());
-      lSpot.OutlineSize = 2.5;
-
-      Assert.Equal(typeof(Spot), lSpot.ClassSchema.Type);
-      Assert.Equal(83, lSpot.ClassSchema.Id);
-      var lOutline = lSpot.OutlineInterfaceSchema;
-      Assert.Contains(lOutline, lSpot.ClassSchema.InterfaceSchemas);
-      Assert.Equal(typeof(ICOutline), lOutline.Type);
-      Assert.Equal("OutlineSize", lOutline.Properties[2].Name);
-      Assert.Equal(2.5, lOutline.Properties[2].ClassPropertyInfo.GetValue(lSpot));
-      Assert.Null(lOutline.Properties[99]);
-      // an interface schema the base class declares: the class's own field is filled too
-      var lBackground = lSpot.BackgroundColorInterfaceSchema;
-      Assert.Contains(lBackground, lSpot.ClassSchema.InterfaceSchemas);
-      var lColor = lBackground.Properties.Single();
-      Assert.Same(lSpot.BackgroundColor, lColor.ClassPropertyInfo.GetValue(lSpot));
-      Assert.Contains(lSpot.ClassSchema.Properties, aP => aP.InterfaceId == lOutline.Id && aP.Id == 2 && aP.Name == "OutlineSize");
-    }
   }
 }

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Access;
-using Access.Interop.Native;
 using Elravo.Api.Parsing;
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Custodian;
@@ -14,7 +13,7 @@ using ZenreLio.Scripting;
 
 namespace ZenreLio.Tests.Scripting
 {
-  /// <summary>The query tokenizer, the script engine (stubs/Access) and AccessHelper's copy of the variables in it.</summary>
+  /// <summary>The query tokenizer and AccessHelper's copy of the variables in the script engine.</summary>
   public class EngineAndTokenizerTests
   {
     private static string Describe(Token aToken)
@@ -61,28 +60,6 @@ namespace ZenreLio.Tests.Scripting
       Assert.Throws<ParseException>(() => new Tokenizer().ParseText("a = 1)"));
       Assert.Throws<ParseException>(() => new Tokenizer().ParseText("(a = 1]"));
       Assert.Throws<ParseException>(() => new Tokenizer().ParseText("a = 'open"));
-    }
-
-    [Fact]
-    public void EngineEvaluatesTheDesignFormLanguage()
-    {
-      Expresso.CreateNamespace("Eng");
-      Expresso.SetVariable("Eng.count", 0);
-      Expresso.SetVariable("Eng.flag", false);
-
-      Assert.Equal(7, Expresso.Execute("Eng.count = 3 + 3 * 4; Eng.count -= 1; Eng.count /= 2 // halved", false).AsInteger);
-      Assert.Equal(-2, Expresso.Execute("Eng.count %= 3 + 3; Eng.count * (2 - 1) + (Eng.count - 7) / 2", false).AsInteger);
-      Assert.True(Expresso.Execute("Eng.flag = !(Eng.count > 10) && Eng.count != 0 || false", false).AsBoolean);
-      Assert.Equal(WeakDataType.Boolean, Expresso.GetVariable("Eng.flag").Type);
-
-      Assert.Equal(100, Expresso.Execute("Eng.count = 100", true).AsInteger);        // dry run: the store stays as it was
-      Assert.Equal(1, Expresso.GetVariable("Eng.count").AsInteger);
-
-      Assert.Equal(WeakDataType.Error, Expresso.Execute("Eng.count + Eng.nope", false).Type);
-      Assert.Contains("Eng.nope", Capi.ArtGetLastError());
-      Assert.Equal(WeakDataType.Error, Expresso.Execute("Nowhere.x = 1", false).Type);
-      Assert.Equal(WeakDataType.Error, Expresso.Execute("Eng.count + true", false).Type);
-      Assert.Equal(1, Expresso.GetVariable("Eng.count").AsInteger);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,13 +9,25 @@ using Xunit;
 namespace ZenreLio.Tests.SelviRex
 {
   /// <summary>Starts SelviRex.exe under Mono (xvfb-run) from a copy of its folder, as the README's start command does.</summary>
-  public class ServiceStartTests
+  public class ServiceStartTests : IDisposable
   {
     private static readonly string sProfile = "/usr/share\\Talmevia\\SelviRex\\/";
+    private readonly bool mProfileExisted = Directory.Exists(sProfile);
+    private readonly List<string> mCopies = new List<string>();
 
-    private static string CopyApp()
+    /// <summary>Removes what the test made: the copies of the program and the profile folder, if it was not there before.</summary>
+    public void Dispose()
+    {
+      foreach (string lDir in mCopies)
+        Directory.Delete(lDir, true);
+      if (!mProfileExisted && Directory.Exists(sProfile) && !Directory.EnumerateFileSystemEntries(sProfile).Any())
+        Directory.Delete(sProfile);
+    }
+
+    private string CopyApp()
     {
       string lDir = Path.Combine(Path.GetTempPath(), "selvirex-" + Guid.NewGuid().ToString("N"));
+      mCopies.Add(lDir);
       string lBin = AppDomain.CurrentDomain.BaseDirectory;
       Directory.CreateDirectory(Path.Combine(lDir, "Texts"));
       foreach (string lFile in new[] { "SelviRex.exe", "ZalreZo.dll", "Elravo.Framework.dll", "SelviRex.AppManifest" })
