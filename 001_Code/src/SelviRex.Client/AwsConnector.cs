@@ -1,3 +1,4 @@
+// Plain stand-in for the editor's connection to the SelviRex server: no server is part of this repository, so it reports Offline.
 namespace SelviRex.Client
 {
     /// <summary>
