@@ -184,9 +184,10 @@ namespace Elravo.ModelFramework.Serialization
                 return typeof(Type).IsAssignableFrom(vType) ? ResolveType(aElement.Value) : vType == typeof(Elravo.Tools.StaticUtils.TypeInfo) ? TypeInfoManager.GetTypeInfo(ResolveType(aElement.Value)) : TypeDescriptor.GetConverter(vType).ConvertFromInvariantString(aElement.Value);
             }
             object vResult = IsImmutable(vType) ? FormatterServices.GetUninitializedObject(vType) : Activator.CreateInstance(vType, true);
+            List<MemberInfo> vMembers = Members(vType).ToList();
             foreach (XElement vMemberElement in aElement.Elements("m"))
             {
-                MemberInfo vMember = Members(vType).FirstOrDefault(aM => aM.Name == (string)vMemberElement.Attribute("n"));
+                MemberInfo vMember = vMembers.FirstOrDefault(aM => aM.Name == (string)vMemberElement.Attribute("n"));
                 object vValue = ReadValue(vMemberElement);
                 if (vMember is FieldInfo vField)
                 {
