@@ -105,7 +105,10 @@ namespace ZenreLio.Assets.Manager.Data
 
         public void Clear()
         {
-            mThumbCache.Clear();
+            lock (mThisLock)
+            {
+                mThumbCache.Clear();
+            }
         }
 
         private int CalculateEntryCap()
