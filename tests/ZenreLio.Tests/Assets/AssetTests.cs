@@ -104,6 +104,11 @@ namespace ZenreLio.Tests.Assets
 
       lStore.Call("DeleteThumbs", new List<ulong> { 11 });
       lStore.Call("DeleteThumbs", new List<ulong> { 12, 13 });
+      const ulong cTopBitId = 0x8000000000000011UL;
+      lStore.Call("SetEntry", cTopBitId, Entry(lA, 10));
+      lStore.Call("SetEntry", cTopBitId + 1, Entry(lA, 10));
+      Assert.Equal(cTopBitId, lStore.Get(cTopBitId).Id);
+      lStore.Call("DeleteThumbs", new List<ulong> { cTopBitId, cTopBitId + 1 });
       Assert.Empty((HashSet<ulong>)lStore.Call("GetKeys"));
       lStore.Call("Close");
     }

@@ -218,7 +218,7 @@ CREATE INDEX IF NOT EXISTS Assets_State ON Assets ( State );
                             new ThumbnailInfo()
                             {
                                 PartitionGuid = new Guid(reader[@"PartitionGuid"].ToString()),
-                                Id = Convert.ToUInt64(reader[@"Id"]),
+                                Id = unchecked((ulong)Convert.ToInt64(reader[@"Id"])),
                                 MetaDataString = reader[@"Metas"].ToString(),
                                 Flags = (ThumbnailFlags)Convert.ToInt32(reader[@"State"]),
                                 ThumbnailHeight = Convert.ToInt32(reader["Height"]),
@@ -448,7 +448,7 @@ CREATE INDEX IF NOT EXISTS Assets_State ON Assets ( State );
                         if (i != idIndex)
                             idStringBuilder.Append(@",");
                         enumerator.MoveNext();
-                        idStringBuilder.Append(enumerator.Current);
+                        idStringBuilder.Append(unchecked((long)enumerator.Current));
                     }
                     
                     idIndex += elementsInThisChunk;
