@@ -1004,7 +1004,7 @@ namespace Elravo.Api.Parsing
             // add indention
             if ( aIndentionDelta > 0 )
             {
-                line = StringUtils.FillString( '\t', aSpacesPerTab ) + line;
+                line = StringUtils.FillString( ' ', aIndentionDelta * aSpacesPerTab ) + line;
             }
 
             // remove unnecessary indention
