@@ -178,6 +178,7 @@ namespace ZenreLio.Tests.ModelCustomization
       var lSupporting = Template("DefaultSupportingCharacterTemplate");
       var lExtended = TM.GetHomeFeature(lMain.Features[1]);
       var lEntity = NewEntity(lProject, lSupporting);
+      var lAge = new ModelReference<TraitOverride>(TM.GetHomeFeatureTrait(Trait(lMain, "Age")));
       Assert.Equal(lSupporting.Id, lEntity.FeatureStorage.OriginTemplate.Id);
 
       var lAdded = TM.CreateTemplateFeature(lExtended, lSupporting);
@@ -195,6 +196,7 @@ namespace ZenreLio.Tests.ModelCustomization
       Assert.Single(lMain.Features);
       TM.RemoveModelTemplateDependencies(lMain);                                 // a deleted template leaves its models
       Assert.Equal(0UL, lEntity.FeatureStorage.OriginTemplate.Id);
+      Assert.Equal(0.0, TM.GetResolvedMetaData<double>(lEntity, lAge));          // no template: the feature trait's own value
     }
 
     [Fact]

@@ -38,7 +38,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 
         return metaData;
       }
-      var modelTemplateTrait = GetModelTemplateTrait(aModel, aFeatureTrait.Model);
+      var modelTemplateTrait = GetModelTemplateTrait(aModel, aFeatureTrait.Model) ?? traitOverride;
       return GetResolvedMetaDataOrigin<TReturnType>(modelTemplateTrait, "Value", TraitOverrideMetaData.MetaDataTypes.Value, aLayerLimit);
     }
 
