@@ -47,7 +47,7 @@ namespace ZenreLio.Assets
 
             if (Marshal.SizeOf(typeof(IntPtr)) == 8) // 64bit
             {
-                sMaxCacheSize = lCacheSizeCommandLine < 0 ? lMemoryToUseMB * 1024 * 1024 : lCacheSizeCommandLine * 1024 * 1024; // 5% 
+                sMaxCacheSize = lCacheSizeCommandLine < 0 ? (long)lMemoryToUseMB * 1024 * 1024 : lCacheSizeCommandLine * 1024 * 1024; // 5% 
             }
             else // 32bit
             {
@@ -76,14 +76,17 @@ namespace ZenreLio.Assets
 
 				// first case: cache already contains an image
 				CacheEntry lCacheEntry = null;
-				if (sCachedImages.TryGetValue(aAsset.Id, out lCacheEntry))
+				lock (sLock)
 				{
-					// check if cached image is still valid
-					if (lFileInfo.LastWriteTimeUtc > lCacheEntry.mLastWriteTime ||
-					    lFileInfo.Length != lCacheEntry.mFileSize)
+					if (sCachedImages.TryGetValue(aAsset.Id, out lCacheEntry))
 					{
-                        RemoveEntry(lCacheEntry);
-						lCacheEntry = null;
+						// check if cached image is still valid
+						if (lFileInfo.LastWriteTimeUtc > lCacheEntry.mLastWriteTime ||
+						    lFileInfo.Length != lCacheEntry.mFileSize)
+						{
+                            RemoveEntry(lCacheEntry);
+							lCacheEntry = null;
+						}
 					}
 				}
 
