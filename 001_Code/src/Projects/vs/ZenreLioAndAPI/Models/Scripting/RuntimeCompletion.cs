@@ -90,7 +90,7 @@ namespace Elravo.Editor.Controls
             if (token >= 0)
             {
                 Lexer.GetNextChar();
-                if (len == 2)
+                for (int i = 1; i < len; i++)
                 {
                     Lexer.GetNextChar();
                 }
