@@ -306,7 +306,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
         private TValueType GetOrOverrideTraitData<TValueType>(TraitOverride aTraitOverride, string aPropertyName, TraitOverrideMetaData.MetaDataTypes aMetaDataType)
             where TValueType : BaseModel, new()
         {
-            return GetOrOverrideTraitData<TValueType>(aTraitOverride, aPropertyName, aMetaDataType, null);
+            return GetOrOverrideTraitData<TValueType>(aTraitOverride, aPropertyName, aMetaDataType, (Action<TValueType, BusinessModel>)null);
         }
 
         #endregion
