@@ -103,19 +103,22 @@ namespace ZenreLio.Assets.Manager.Data
 
     public bool SetPriority(AssetManagerJob aJob, JobPriority aNewPriority)
     {
-      if (aJob.Priority == aNewPriority)
+      lock (mJobs)
       {
+        if (aJob.Priority == aNewPriority)
+        {
+          return false;
+        }
+
+        if (RemoveJob(aJob))
+        {
+          mJobs[aNewPriority][aJob.AssetId] = aJob;
+          UpdatePriority();
+          return true;
+        }
+
         return false;
       }
-
-      if (RemoveJob(aJob))
-      {
-        mJobs[aNewPriority][aJob.AssetId] = aJob;
-        UpdatePriority();
-        return true;
-      }
-
-      return false;
     }
 
 
@@ -272,9 +275,9 @@ namespace ZenreLio.Assets.Manager.Data
       }
       
       ListDictionary<ulong, AssetManagerJob> jobs;
-      if (mJobs.TryGetValue(aJob.Priority, out jobs))
+      if (mJobs.TryGetValue(aJob.Priority, out jobs) && jobs.Remove(aJob.AssetId))
       {
-        return jobs.Remove(aJob.AssetId);
+        return true;
       }
 
       if (mJobs[JobPriority.Urgent].Remove(aJob.AssetId))
@@ -606,7 +609,7 @@ namespace ZenreLio.Assets.Manager.Data
         return;
       }
 
-      HashSet<string> hasUnusedFileList = new HashSet<string>(Directory.GetFiles(RootFolderName, "*", SearchOption.TopDirectoryOnly));
+      HashSet<string> hasUnusedFileList = new HashSet<string>(Directory.GetFiles(RootFolderName, "*", SearchOption.TopDirectoryOnly), StringComparer.InvariantCultureIgnoreCase);
       ProjPartitionTypeRestrictedModel partition = ModelRepository.Instance.GetModel<ProjPartitionTypeRestrictedModel>(PartitionId);
 
       foreach (var aid in partition.BusinessModels)
