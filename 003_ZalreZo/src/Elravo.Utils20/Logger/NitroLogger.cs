@@ -432,8 +432,20 @@ namespace ZalreZo.Logger
 						int vLen = vBuffer.Length;
 						var head = new byte[] {1, 1, 1, 1, (byte) (vLen & 0xff), (byte) ((vLen >> 8) & 0xff), (byte) ((vLen >> 16) & 0xff), (byte) ((vLen >> 24) & 0xff)};
 
-						mLogSocket.Send(head, 0, 8, SocketFlags.None, out lError);
-						mLogSocket.Send(vBuffer, 0, vLen, SocketFlags.None, out lError);
+						var vPacket = new byte[8 + vLen];
+						Buffer.BlockCopy(head, 0, vPacket, 0, 8);
+						Buffer.BlockCopy(vBuffer, 0, vPacket, 8, vLen);
+						int vSent = 0;
+
+						while (vSent < vPacket.Length)
+						{
+							vSent += mLogSocket.Send(vPacket, vSent, vPacket.Length - vSent, SocketFlags.None, out lError);
+
+							if (lError == SocketError.WouldBlock && vSent > 0)
+								mLogSocket.Poll(-1, SelectMode.SelectWrite);
+							else if (lError != SocketError.Success)
+								break;
+						}
 					}
 					catch (Exception)
 					{
