@@ -174,7 +174,7 @@ namespace ZalreZo.StaticUtils
 
             Uri relativeURI = baseURI.MakeRelativeUri(fileURI);
 
-            return relativeURI.ToString();
+            return Uri.UnescapeDataString(relativeURI.ToString()).Replace('/', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
@@ -401,6 +401,7 @@ namespace ZalreZo.StaticUtils
                 {
                     dstStream.Close();
                 }
+                throw;
             }
         }
 
@@ -557,7 +558,7 @@ namespace ZalreZo.StaticUtils
             {
                 return aFullFilename + "." + aNewExtension;
             }
-            return aFullFilename.Substring(0, lastDotPos) + aNewExtension;
+            return aFullFilename.Substring(0, lastDotPos) + "." + aNewExtension;
         }
         #endregion
 
@@ -611,6 +612,7 @@ namespace ZalreZo.StaticUtils
         {
             FileInfo info = new FileInfo(pFullFileName);
             FileStream fs = info.Open(FileMode.Append, FileAccess.Write, FileShare.None);
+            long originalLength = fs.Length;
 
             bool aborted = false;
             switch (pFillMode)
@@ -634,7 +636,10 @@ namespace ZalreZo.StaticUtils
             {
                 if (aborted)
                 {
-                    info.Delete();
+                    using (FileStream truncFs = info.Open(FileMode.Open, FileAccess.Write, FileShare.None))
+                    {
+                        truncFs.SetLength(originalLength);
+                    }
                 }
             }
             catch

@@ -92,7 +92,7 @@ namespace ZenreLio.Tests.ZalreZo
       FileUtils.CopyWithProgress(lDir + "b.bin", lDir + "c.bin", 4, (n, u) => lProgress.Add(n), null);
       Assert.Equal(new long[] { 4, 8, 10 }, lProgress);
       Assert.Equal(lData, File.ReadAllBytes(lDir + "c.bin"));
-      FileUtils.CopyWithProgress(lDir + "missing.bin", lDir + "d.bin", 4, null, null);   // swallowed
+      Assert.Throws<FileNotFoundException>(() => FileUtils.CopyWithProgress(lDir + "missing.bin", lDir + "d.bin", 4, null, null));
       Assert.False(File.Exists(lDir + "d.bin"));
 
       FileUtils.CreateFile(lDir + "z.bin", 5000, FileUtils.FM_ZERO, null, null);
@@ -100,6 +100,8 @@ namespace ZenreLio.Tests.ZalreZo
       byte[] lZero = File.ReadAllBytes(lDir + "z.bin");
       Assert.Equal(5100, lZero.Length);
       Assert.All(lZero, b => Assert.Equal(0, b));
+      FileUtils.ProlongFile(lDir + "z.bin", 8200000, FileUtils.FM_ZERO, (n, u) => true, null);   // aborted after 8 MB: only the appended part goes
+      Assert.Equal(5100, new FileInfo(lDir + "z.bin").Length);
 
       File.SetAttributes(lDir + "c.bin", FileAttributes.ReadOnly);
       FileUtils.HardDeleteFile(lDir + "c.bin");
