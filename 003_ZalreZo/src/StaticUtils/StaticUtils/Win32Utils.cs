@@ -278,6 +278,7 @@ namespace ZalreZo.StaticUtils
 					BindingFlags.Instance
 					| BindingFlags.FlattenHierarchy
 					| BindingFlags.NonPublic
+					| BindingFlags.Public
 					| BindingFlags.GetProperty );
 
 				if( propInfo != null )
