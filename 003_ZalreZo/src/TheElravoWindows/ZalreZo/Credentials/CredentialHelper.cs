@@ -49,8 +49,19 @@ namespace ZalreZo.Credentials
             }
 
             NativeCredential cred = NativeCredential.GetNativeCredential(aCredential);
-            bool bResult = CredWrite(ref cred, 0);
-            LastWin32Error = Marshal.GetLastWin32Error();
+            bool bResult;
+            try
+            {
+                bResult = CredWrite(ref cred, 0);
+                LastWin32Error = Marshal.GetLastWin32Error();
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(cred.Comment);
+                Marshal.FreeCoTaskMem(cred.TargetName);
+                Marshal.FreeCoTaskMem(cred.UserName);
+                Marshal.FreeCoTaskMem(cred.CredentialBlob);
+            }
             return bResult;
         }
 
