@@ -229,6 +229,7 @@ namespace ZenreLio.Tests.ZalreZo
           lWrite.SetValue("Path", "%HOME%/x");
           lWrite.SetValue("Flag", "True");
           lWrite.SetValue("Count", 42, RegistryValueKind.DWord);
+          lWrite.SetValue("On", 1, RegistryValueKind.DWord);
           lWrite.SetValue("Bad", "abc");
           lWrite.SetValue("Blob", new byte[] { 1, 2 });
         }
@@ -236,7 +237,7 @@ namespace ZenreLio.Tests.ZalreZo
         Assert.Equal(Environment.GetEnvironmentVariable("HOME") + "/x", RegistryUtils.GetRegistryValue(lRoot, lKey, "Path", "d"));
         Assert.Equal("%HOME%/x", RegistryUtils.GetRegistryValue(lRoot, lKey, "Path", "d", false));
         Assert.Equal("d", RegistryUtils.GetRegistryValue(lRoot, lKey, "Missing", "d"));
-        Assert.True(RegistryUtils.GetRegistryValue(lRoot, lKey, "Flag", false));
+        Assert.True(RegistryUtils.GetRegistryValue(lRoot, lKey, "Flag", false) && RegistryUtils.GetRegistryValue(lRoot, lKey, "On", false));
         Assert.True(RegistryUtils.GetRegistryValue(lRoot, lKey, "Bad", true));
         Assert.False(RegistryUtils.GetRegistryValue(lRoot, lKey, "Missing", false));
         Assert.Equal(42, RegistryUtils.GetRegistryValue(lRoot, lKey, "Count", -1));

@@ -80,7 +80,7 @@ namespace ZalreZo.StaticUtils
         {
             try
             {
-                return Convert.ToBoolean(GetRegistryValue(aRootKey, aSubKeyPath, aValueName, aDefault.ToString(), false));
+                return Convert.ToBoolean(GetRegistryObject(aRootKey, aSubKeyPath, aValueName) ?? aDefault);
             }
             catch (Exception)
             {
@@ -113,7 +113,7 @@ namespace ZalreZo.StaticUtils
             {
                 return null;
             }
-            RegistryKey view = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, (RegistryView) options);
+            RegistryKey view = RegistryKey.FromHandle(new SafeRegistryHandle(GetRegistryKeyHandle(parentKey), false), (RegistryView) options);
             RegistryKey key = view.OpenSubKey(subKeyName, writable);
             return key;
         }
