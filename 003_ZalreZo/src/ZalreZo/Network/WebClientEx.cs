@@ -101,8 +101,8 @@ namespace ZalreZo.Network
     /// <param name="aUri">Uri</param>
     public void DownloadStringAsyncWithTimeout(Uri aUri, object aToken)
     {
-      mWaitHandle = new ManualResetEvent(false);
-      mHandle = ThreadPool.RegisterWaitForSingleObject(mWaitHandle, TimeoutHandler, null, Timeout, true);
+      RemoveTimeoutHandler();
+      InstallTimeoutHandler();
       mUri = aUri;
       DownloadStringAsync(aUri, aToken);
     }
@@ -166,6 +166,7 @@ namespace ZalreZo.Network
     public void DownloadFileAsyncWithTimeout(Uri aUri, string aFilename)
     {
       mUri = aUri;
+      RemoveTimeoutHandler();
       InstallTimeoutHandler();
       DownloadFileAsync(aUri, aFilename);
     }
