@@ -92,7 +92,7 @@ namespace ZenreLio.Tests.ZalreZo
       FileUtils.CopyWithProgress(lDir + "b.bin", lDir + "c.bin", 4, (n, u) => lProgress.Add(n), null);
       Assert.Equal(new long[] { 4, 8, 10 }, lProgress);
       Assert.Equal(lData, File.ReadAllBytes(lDir + "c.bin"));
-      FileUtils.CopyWithProgress(lDir + "missing.bin", lDir + "d.bin", 4, null, null);   // swallowed
+      Assert.Throws<FileNotFoundException>(() => FileUtils.CopyWithProgress(lDir + "missing.bin", lDir + "d.bin", 4, null, null));
       Assert.False(File.Exists(lDir + "d.bin"));
 
       FileUtils.CreateFile(lDir + "z.bin", 5000, FileUtils.FM_ZERO, null, null);
@@ -100,6 +100,8 @@ namespace ZenreLio.Tests.ZalreZo
       byte[] lZero = File.ReadAllBytes(lDir + "z.bin");
       Assert.Equal(5100, lZero.Length);
       Assert.All(lZero, b => Assert.Equal(0, b));
+      FileUtils.ProlongFile(lDir + "z.bin", 8200000, FileUtils.FM_ZERO, (n, u) => true, null);   // aborted after 8 MB: only the appended part goes
+      Assert.Equal(5100, new FileInfo(lDir + "z.bin").Length);
 
       File.SetAttributes(lDir + "c.bin", FileAttributes.ReadOnly);
       FileUtils.HardDeleteFile(lDir + "c.bin");
@@ -227,6 +229,7 @@ namespace ZenreLio.Tests.ZalreZo
           lWrite.SetValue("Path", "%HOME%/x");
           lWrite.SetValue("Flag", "True");
           lWrite.SetValue("Count", 42, RegistryValueKind.DWord);
+          lWrite.SetValue("On", 1, RegistryValueKind.DWord);
           lWrite.SetValue("Bad", "abc");
           lWrite.SetValue("Blob", new byte[] { 1, 2 });
         }
@@ -234,7 +237,7 @@ namespace ZenreLio.Tests.ZalreZo
         Assert.Equal(Environment.GetEnvironmentVariable("HOME") + "/x", RegistryUtils.GetRegistryValue(lRoot, lKey, "Path", "d"));
         Assert.Equal("%HOME%/x", RegistryUtils.GetRegistryValue(lRoot, lKey, "Path", "d", false));
         Assert.Equal("d", RegistryUtils.GetRegistryValue(lRoot, lKey, "Missing", "d"));
-        Assert.True(RegistryUtils.GetRegistryValue(lRoot, lKey, "Flag", false));
+        Assert.True(RegistryUtils.GetRegistryValue(lRoot, lKey, "Flag", false) && RegistryUtils.GetRegistryValue(lRoot, lKey, "On", false));
         Assert.True(RegistryUtils.GetRegistryValue(lRoot, lKey, "Bad", true));
         Assert.False(RegistryUtils.GetRegistryValue(lRoot, lKey, "Missing", false));
         Assert.Equal(42, RegistryUtils.GetRegistryValue(lRoot, lKey, "Count", -1));
