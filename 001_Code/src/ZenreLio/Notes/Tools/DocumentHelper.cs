@@ -70,7 +70,7 @@ namespace ZenreLio.Notes.Tools
             }
             else
             {
-                SectionSettings lSectionSettings = DocumentHelper.GetSettingsFor(aObject as HierarchicalModel);
+                SectionSettings lSectionSettings = DocumentHelper.GetSettingsFor(aObject);
                 if (lSectionSettings != null)
                 {
                     return lSectionSettings.Ordering;

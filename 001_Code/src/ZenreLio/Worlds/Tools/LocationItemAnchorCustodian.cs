@@ -14,10 +14,10 @@ namespace ZenreLio.Worlds.Tools
     {
         public LocationItemAnchorCustodian()
         {
-            ChildrenGetters.Add(typeof(LocationImage), mdl => ((ICModelWithAnchors)(IModelWithAnchors)mdl).Anchors);
-            ChildrenGetters.Add(typeof(LocationText), mdl => ((ICModelWithAnchors)(IModelWithAnchors)mdl).Anchors);
-            ChildrenObservableListGetters.Add(typeof(LocationImage), mdl => ((ICModelWithAnchors)(IModelWithAnchors)mdl).Anchors);
-            ChildrenObservableListGetters.Add(typeof(LocationText), mdl => ((ICModelWithAnchors)(IModelWithAnchors)mdl).Anchors);
+            ChildrenGetters.Add(typeof(LocationImage), mdl => mdl.Anchors);
+            ChildrenGetters.Add(typeof(LocationText), mdl => mdl.Anchors);
+            ChildrenObservableListGetters.Add(typeof(LocationImage), mdl => mdl.Anchors);
+            ChildrenObservableListGetters.Add(typeof(LocationText), mdl => mdl.Anchors);
             Instance = this;
         }
 

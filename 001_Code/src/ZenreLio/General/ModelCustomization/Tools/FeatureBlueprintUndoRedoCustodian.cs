@@ -34,7 +34,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 	            ba.Parent != null)
 	        {
 	            var t = aKey as ModelReference<TraitOverride>;
-	            var to = t.Model as TraitOverride;
+	            var to = t.Model;
 
 	            if (to != null)
 	            {

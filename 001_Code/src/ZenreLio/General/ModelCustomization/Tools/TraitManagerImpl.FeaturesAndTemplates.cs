@@ -269,7 +269,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
             TraitManagerWrappingOrderTransaction.Do(aTargetTemplate, "Elravo.ModelsEx.Orders.ModelCustomization.CreateTemplateFeature.Caption",
                 () =>
                 {
-                    ret = (FeatureOverride)CreateFeatureOverride(aOriginFeature, FeatureOverride.FeatureLayers.ModelTemplate, aTargetTemplate);
+                    ret = CreateFeatureOverride(aOriginFeature, FeatureOverride.FeatureLayers.ModelTemplate, aTargetTemplate);
 
                     aTargetTemplate.DoInCustodianMode(template => template.Features.Add(ret));
                     if(aTargetTemplate != CurrentlyEditedModel)
