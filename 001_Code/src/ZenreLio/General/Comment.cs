@@ -141,8 +141,7 @@ namespace ZenreLio.General
     {
       get
       {
-        var    aStr = StoryHelper.GetCommentName(this);
-        return aStr;
+        return StoryHelper.GetCommentName(this);
       }
       set
       {

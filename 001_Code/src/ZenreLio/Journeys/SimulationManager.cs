@@ -995,9 +995,7 @@ namespace ZenreLio.Journeys
 			if (aJourney == null)
 				return -1;
 
-			var lRepoID = Single_Repository;
-
-			return lRepoID;
+			return Single_Repository;
 		}
 
 		private ExpressionType TypeFromObject(IModelWithExpression aExpressionModel)

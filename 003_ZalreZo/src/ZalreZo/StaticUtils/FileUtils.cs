@@ -156,9 +156,7 @@ namespace ZalreZo.StaticUtils
 
             aBasePath = CleanPath(aBasePath) ?? string.Empty;
 
-            FileInfo fileInfo = new FileInfo(aBasePath + aFilename);
-            string fullPath = fileInfo.FullName;
-            return fullPath;
+            return new FileInfo(aBasePath + aFilename).FullName;
         }
 
         /// <summary>

@@ -114,8 +114,7 @@ namespace ZalreZo.StaticUtils
                 return null;
             }
             RegistryKey view = RegistryKey.FromHandle(new SafeRegistryHandle(GetRegistryKeyHandle(parentKey), false), (RegistryView) options);
-            RegistryKey key = view.OpenSubKey(subKeyName, writable);
-            return key;
+            return view.OpenSubKey(subKeyName, writable);
         }
 
         private static IntPtr GetRegistryKeyHandle(RegistryKey aRegistryKey)
@@ -123,8 +122,7 @@ namespace ZalreZo.StaticUtils
             Type type = typeof (RegistryKey);
             FieldInfo field = type.GetField("hkey", BindingFlags.NonPublic | BindingFlags.Instance);
             SafeHandle safeRegistryHandle = (SafeHandle) field.GetValue(aRegistryKey);
-            IntPtr dangerousGetHandle = safeRegistryHandle.DangerousGetHandle();
-            return dangerousGetHandle;
+            return safeRegistryHandle.DangerousGetHandle();
         }
 
         private static RegistryKey PointerToRegistryKey(IntPtr hKey, bool aWritable, bool aOwnsHandle)

@@ -303,8 +303,7 @@ namespace ZenreLio.General.VersionConverters
 
         public override ClassSchemaDescriptor Upgrade(ClassSchemaDescriptor aDescriptor, Dictionary<PropertySchemaDescriptor, object> aProperties)
         {
-            var newDescriptor = SchemaRegistry.Instance.GetClassDescriptor(aDescriptor.Id, (byte)6);
-            return newDescriptor;
+            return SchemaRegistry.Instance.GetClassDescriptor(aDescriptor.Id, (byte)6);
         }
     }
 

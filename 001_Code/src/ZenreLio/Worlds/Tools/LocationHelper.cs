@@ -514,8 +514,7 @@ namespace ZenreLio.Worlds.Tools
 			Point topLeft;
 			TransformPoints(aArgs.ShapeType, aArgs.Transform, aArgs.WorldPoints, out topLeft, out shapePoints);
 
-			var result = CreateWorldsItemWrapped<LocationText>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft), (aText => aText.FirstCreationByUser = true));
-			var text = result;
+			var text = CreateWorldsItemWrapped<LocationText>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft), (aText => aText.FirstCreationByUser = true));
 
 			text.Vertices.ClearAndDispose();
 			text.Vertices.AddRange(shapePoints);
@@ -565,8 +564,7 @@ namespace ZenreLio.Worlds.Tools
 			Point topLeft;
 			TransformPoints(aArgs.ShapeType, Matrix.Identity, aArgs.WorldPoints, out topLeft, out shapePoints);
 
-			var result = CreateWorldsItemWrapped<LocationImage>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft), null);
-			var image = result;
+			var image = CreateWorldsItemWrapped<LocationImage>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft), null);
 
 			image.Vertices.ClearAndDispose();
 			image.Vertices.AddRange(shapePoints);
@@ -859,8 +857,7 @@ namespace ZenreLio.Worlds.Tools
 			TransformPoints(ShapeType.Path, aArgs.Transform, points, out topLeft, out shapePoints);
 
 
-			var result = CreateWorldsItemWrapped<Path>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft));
-			var path = result;
+			var path = CreateWorldsItemWrapped<Path>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft));
 
 			path.Vertices.ClearAndDispose();
 			path.Vertices.AddRange(shapePoints);
@@ -926,8 +923,7 @@ namespace ZenreLio.Worlds.Tools
 			Point topLeft;
 			TransformPoints(aArgs.ShapeType, aArgs.Transform, aArgs.WorldPoints, out topLeft, out shapePoints);
 
-			var result = CreateWorldsItemWrapped<Zone>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft));
-			var zone = result;
+			var zone = CreateWorldsItemWrapped<Zone>(aParent, (IWorldsItem)aSelected, true, new UiCreationInfo(topLeft));
 			zone.ShapeType = aArgs.ShapeType == ShapeType.Rectangle ? ShapeType.Polygon : aArgs.ShapeType;
 			zone.Vertices.ClearAndDispose();
 			zone.Vertices.AddRange(shapePoints);

@@ -119,8 +119,7 @@ namespace ZalreZo.Manifests.Data
         return -1;
       if (ReferenceEquals(this, lOther))
         return 0;
-      int lLoadOrder = ((int)LoadingGroup).CompareTo((int)lOther.LoadingGroup);
-      return lLoadOrder;
+      return ((int)LoadingGroup).CompareTo((int)lOther.LoadingGroup);
     }
 
     public bool Equals(Package aOther)

@@ -74,8 +74,7 @@ namespace ZenreLio.Assets.Manager.Jobs
                 long resumePosition = tempFile.Seek(0, SeekOrigin.End);
                 sourceFile.Seek(resumePosition, SeekOrigin.Begin);
 
-                DateTime justNow = DateTime.UtcNow;
-                DateTime lastCheck = justNow;
+                DateTime lastCheck = DateTime.UtcNow;
                 byte[] buffer = this.ImportBuffer;
                 do
                 {

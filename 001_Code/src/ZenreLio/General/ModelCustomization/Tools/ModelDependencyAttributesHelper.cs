@@ -87,9 +87,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 
             if (allowedIds == null) return new List<ModelReference<ModelTemplate>>();
 
-            var filteredIds = allowedIds.Where(aTemplateRef => aTemplateRef.Model != null || TraitManager.IsPseudoModelTemplateId(aTemplateRef.Id)).ToList();
-
-            return filteredIds;
+            return allowedIds.Where(aTemplateRef => aTemplateRef.Model != null || TraitManager.IsPseudoModelTemplateId(aTemplateRef.Id)).ToList();
         }
 
         private static TraitOverride GetTraitOverrideFromParent(BusinessModel aParent, ModelDependency aModelDependency)

@@ -564,8 +564,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
       {
         case TraitValue.LocalizationModes.Application:
           aLocaMode = LocalizationMode.OneLanguagePerModel;
-          var lId = GetResolvedMetaData<string>(aTraitObject, "NameLId", TraitOverrideMetaData.MetaDataTypes.Value);
-          return lId;
+          return GetResolvedMetaData<string>(aTraitObject, "NameLId", TraitOverrideMetaData.MetaDataTypes.Value);
         case TraitValue.LocalizationModes.Project:
           aLocaMode = LocalizationMode.MultilanguageAware;
           return GetTextTraitValue(aTraitObject, "LocalizedName", true);

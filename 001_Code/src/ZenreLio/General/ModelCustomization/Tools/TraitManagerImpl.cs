@@ -50,8 +50,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
             string aLId, string aTechnicalName)
         {
             var basicTrait = ModelRepository.Instance.GetModel<TraitOverride>(BasicTraitIds.sNumberBasicTraitId);
-            var trait = CreateDefaultTrait(aFeature, basicTrait, x, y, aAbsOffsetY, aLId, aTechnicalName);
-            return trait;
+            return CreateDefaultTrait(aFeature, basicTrait, x, y, aAbsOffsetY, aLId, aTechnicalName);
         }
 
         private TraitOverride CreateDefaultEnumTrait(FeatureBlueprint aFeature, int x, int y,
