@@ -75,7 +75,7 @@ namespace ZenreLio.General
       }
       set
       {
-        Custodians.Instance.SettingValue<string>((PropertyChangedNotifier) this, "Text", this.mText, value, (Action<string>) (aVal => this.mText = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<string>((PropertyChangedNotifier) this, "Text", this.mText, value, (Action<string>) (aVal => this.mText = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -165,7 +165,7 @@ namespace ZenreLio.General
       }
       set
       {
-        Custodians.Instance.SettingValue<string>((PropertyChangedNotifier) this, "SystemName", this.mSystemName, value, (Action<string>) (aVal => this.mSystemName = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<string>((PropertyChangedNotifier) this, "SystemName", this.mSystemName, value, (Action<string>) (aVal => this.mSystemName = aVal), CustodianPropertyFlag.None);
       }
     }
 

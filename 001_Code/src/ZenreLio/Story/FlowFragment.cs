@@ -85,7 +85,7 @@ namespace ZenreLio.Story
     /// <summary>
     /// Information about the children, concerning display properties etc.
     /// </summary>
-    [DictCustodianFlags((Elravo.ModelFramework.Custodian.CustodianDictionaryFlag) 512)]
+    [DictCustodianFlags(CustodianDictionaryFlag.OnlyModifyElements)]
     public CustodianObservableDictionary<ModelReference<BusinessModel>, ChildInfo> ChildrenInfos
     {
       get
@@ -94,7 +94,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<CustodianObservableDictionary<ModelReference<BusinessModel>, ChildInfo>>((PropertyChangedNotifier) this, "ChildrenInfos", this.mChildrenInfos, value, (Action<CustodianObservableDictionary<ModelReference<BusinessModel>, ChildInfo>>) (aVal => this.mChildrenInfos = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<CustodianObservableDictionary<ModelReference<BusinessModel>, ChildInfo>>((PropertyChangedNotifier) this, "ChildrenInfos", this.mChildrenInfos, value, (Action<CustodianObservableDictionary<ModelReference<BusinessModel>, ChildInfo>>) (aVal => this.mChildrenInfos = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -107,7 +107,7 @@ namespace ZenreLio.Story
       }
       set
       {
-                Custodians.Instance.SettingValue<string>((PropertyChangedNotifier)this, "DisplayName", ((BaseModel)this).DisplayName, value, (Action<string>)(aVal => LocalizationHelper.Instance.SetText((BusinessModel)this, "DisplayName", aVal)), (CustodianPropertyFlag)0);
+                Custodians.Instance.SettingValue<string>((PropertyChangedNotifier)this, "DisplayName", ((BaseModel)this).DisplayName, value, (Action<string>)(aVal => LocalizationHelper.Instance.SetText((BusinessModel)this, "DisplayName", aVal)), CustodianPropertyFlag.None);
             }
         }
 
@@ -156,7 +156,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<CustodianObservableModelDependencyList>((PropertyChangedNotifier) this, "Attachments", this.mAttachments, value, (Action<CustodianObservableModelDependencyList>) (aVal => this.mAttachments = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<CustodianObservableModelDependencyList>((PropertyChangedNotifier) this, "Attachments", this.mAttachments, value, (Action<CustodianObservableModelDependencyList>) (aVal => this.mAttachments = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -183,7 +183,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<Rect>((PropertyChangedNotifier) this, "PreviewImageViewBox", this.mPreviewImageViewBox, value, (Action<Rect>) (aVal => this.mPreviewImageViewBox = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<Rect>((PropertyChangedNotifier) this, "PreviewImageViewBox", this.mPreviewImageViewBox, value, (Action<Rect>) (aVal => this.mPreviewImageViewBox = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -198,7 +198,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<PreviewImageViewBoxModes>((PropertyChangedNotifier) this, "PreviewImageViewBoxMode", this.mPreviewImageViewBoxMode, value, (Action<PreviewImageViewBoxModes>) (aVal => this.mPreviewImageViewBoxMode = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<PreviewImageViewBoxModes>((PropertyChangedNotifier) this, "PreviewImageViewBoxMode", this.mPreviewImageViewBoxMode, value, (Action<PreviewImageViewBoxModes>) (aVal => this.mPreviewImageViewBoxMode = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -206,7 +206,7 @@ namespace ZenreLio.Story
     /// The image dependency referring the asset representing a model's preview image
     /// </summary>
     [ApiExposedProperty()]
-    [ModelDependencyAssetMimeTypeConstraint((FileCategory.Names) 1)]
+    [ModelDependencyAssetMimeTypeConstraint(FileCategory.Names.Image)]
     [AttachedCustodian(typeof (AttachedPreviewImageContainerCustodian))]
     [ModelDependencyTypeConstraint(new Type[] { typeof (Asset) })]
     public ModelDependency PreviewImageAsset
@@ -217,7 +217,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<ModelDependency>((PropertyChangedNotifier) this, "PreviewImageAsset", this.mPreviewImageAsset, value, (Action<ModelDependency>) (aVal => this.mPreviewImageAsset = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<ModelDependency>((PropertyChangedNotifier) this, "PreviewImageAsset", this.mPreviewImageAsset, value, (Action<ModelDependency>) (aVal => this.mPreviewImageAsset = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -232,7 +232,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<string>((PropertyChangedNotifier) this, "OptTechnicalName", this.mOptTechnicalName, value, (Action<string>) (aVal => this.mOptTechnicalName = aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<string>((PropertyChangedNotifier) this, "OptTechnicalName", this.mOptTechnicalName, value, (Action<string>) (aVal => this.mOptTechnicalName = aVal), CustodianPropertyFlag.None);
       }
     }
 
@@ -247,7 +247,7 @@ namespace ZenreLio.Story
       }
       set
       {
-        Custodians.Instance.SettingValue<double>((PropertyChangedNotifier) this, "AttachmentsStripSplitHeight", (double) this.mAttachmentsStripSplitHeight, value, (Action<double>) (aVal => this.mAttachmentsStripSplitHeight = (float) aVal), (CustodianPropertyFlag) 0);
+        Custodians.Instance.SettingValue<double>((PropertyChangedNotifier) this, "AttachmentsStripSplitHeight", (double) this.mAttachmentsStripSplitHeight, value, (Action<double>) (aVal => this.mAttachmentsStripSplitHeight = (float) aVal), CustodianPropertyFlag.None);
       }
     }
 

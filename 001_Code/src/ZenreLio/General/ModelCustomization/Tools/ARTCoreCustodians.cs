@@ -197,7 +197,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                         {
                             if (lIsVolatile)
                             {
-                                bool lHasReferences = ReferencingCacheManager.GetReferencingModelGuids(lModelTemplate, 1).FirstOrDefault<ulong>() != 0UL;
+                                bool lHasReferences = ReferencingCacheManager.GetReferencingModelGuids(lModelTemplate, CommonConsts.ReferencingContexts.ModelCustomization).FirstOrDefault<ulong>() != 0UL;
                                 if (lHasReferences && Custodians.Instance.GlobalMode == CustodianModes.Undefined)
                                 {
                                     if (base.StringPropertyCache[DeleteTemplateConfirmationResult] == null)

@@ -475,7 +475,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
             CheckAndFixFeature(aNewFeature);
 
             // update all model template references
-            var featureOverrideRefList = new List<UInt64>(ReferencingCacheManager.GetReferencingModelGuids(aNewFeature, 1));
+            var featureOverrideRefList = new List<UInt64>(ReferencingCacheManager.GetReferencingModelGuids(aNewFeature, ModelTemplates));
             foreach (var featureOverrideRef in featureOverrideRefList)
             {
                 var featureOverride = ModelRepository.Instance.GetModel<FeatureOverride>(featureOverrideRef);
@@ -525,7 +525,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
             CheckAndFixTraitOverride(aNewTraitOverride);
 
             // update all traits pointing to current model template with new instance of model template
-            var refList = new List<UInt64>(ReferencingCacheManager.GetReferencingModelGuids(aNewTraitOverride, 1));
+            var refList = new List<UInt64>(ReferencingCacheManager.GetReferencingModelGuids(aNewTraitOverride, ModelTemplates));
             foreach (var traitOverrideRef in refList)
             {
                 var traitOverride = ModelRepository.Instance.GetModel<TraitOverride>(traitOverrideRef);

@@ -263,7 +263,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
                             if (isUndoRedoImport)
                             {
                                 // Handling deletion of Traits that are used in FeatureBlueprints
-                                var isUsedAsTrait = (ReferencingCacheManager.GetReferencingModelGuids(trait, 1).FirstOrDefault() != 0UL);
+                                var isUsedAsTrait = (ReferencingCacheManager.GetReferencingModelGuids(trait, CommonConsts.ReferencingContexts.ModelCustomization).FirstOrDefault() != 0UL);
                                 if (isUsedAsTrait)
                                 {
                                     if (Custodians.Instance.GlobalMode == CustodianModes.Editor)
