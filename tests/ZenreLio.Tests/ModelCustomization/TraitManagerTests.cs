@@ -265,7 +265,7 @@ namespace ZenreLio.Tests.ModelCustomization
     public void NewTemplatesInATypedFolderGetUniqueNamesAndServeAsModelTemplates()
     {
       var lProject = ZenreLio.Example.Program.NewProject();
-      var lFolder = (HierarchicalModel)Template("DefaultMainCharacterTemplate").Parent;
+      var lFolder = Template("DefaultMainCharacterTemplate").Parent;
       var lNew = Enumerable.Range(0, 3).Select(i => CreateBusinessModelTransaction.CreateModel<ModelTemplate>(lFolder, false, null)).ToList();
       Assert.Equal(new[] { "ModelTemplate", "ModelTemplate__2_", "ModelTemplate__3_" }, lNew.Select(t => t.TechnicalName));   // from the display names
       Assert.Equal(new[] { "ModelTemplate", "ModelTemplate (2)", "ModelTemplate (3)" }, lNew.Select(t => t.DisplayName));
