@@ -1,26 +1,31 @@
 using Elravo.ModelFramework;
 using Elravo.ModelFramework.Attributes;
-using Elravo.ModelFramework.Custodian;
+using Elravo.ModelFramework.Localization;
 using Elravo.ModelFramework.Schema;
+using Elravo.ModelFramework.Utils;
 using Elravo.Tools.StaticUtils;
 
 namespace ZenreLio.CustomExport
 {
-    [InterfaceIdAttribute(151)]
-    public interface ICPackageModel: Elravo.ModelFramework.Schema.IContract
+  public static class CPackageModel
+  {
+    public const string DescriptionProperty = "Description";
+    public const string EnabledProperty = "Enabled";
+    public const string ObjectSelectionProperty = "ObjectSelection";
+    public const string SortOrderProperty = "SortOrder";
+
+    public enum Properties
     {
-        [PropertyIdAttribute(1)]
-        string Description {get; set;}
-        
-        [PropertyIdAttribute(2)]
-        bool Enabled {get; set;}
-        
-        [PropertyIdAttribute(3)]
-        CustodianObservableDictionary<ulong, byte> ObjectSelection {get; set;}
-        
-        [PropertyIdAttribute(4)]
-        int SortOrder {get; set;}
-        
-        IInterfaceSchema PackageModelInterfaceSchema {get;}
+      Description = 1,
+      Enabled = 2,
+      ObjectSelection = 3,
+      SortOrder = 4,
     }
+
+    public static PropertySchema GetProperty( BaseModel aModel, Properties aProperty )
+    {
+      var lInterface = aModel as ICPackageModel;
+      return lInterface == null ? null : lInterface.PackageModelInterfaceSchema.Properties[(int)aProperty];
+    }
+  }
 }
