@@ -1144,9 +1144,9 @@ namespace ZenreLio.Journeys
 			return lCharCulprits;
 		}
 
-		public void RewindJourneyTo(JourneyPoint aResult)
+		public void RewindJourneyTo(JourneyPoint aJourneyPoint)
 		{
-			var lJourney = aResult.Parent as Journey;
+			var lJourney = aJourneyPoint.Parent as Journey;
 
 			ReevalauateJourney(lJourney);
 		}

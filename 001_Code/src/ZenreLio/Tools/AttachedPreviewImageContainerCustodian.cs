@@ -15,11 +15,11 @@ namespace ZenreLio.Tools
 
 		public void SetValue<TValueType>(INotifyPropertyChanged aTargetObject, string aPropertyName, string aParentPropertyName, TValueType aOldValue, TValueType aNewValue, CustodianPropertyFlag aFlags)
 		{
-			ModelDependency aAssetPath = aTargetObject as ModelDependency;
+			ModelDependency lPreviewImageDependency = aTargetObject as ModelDependency;
 
-			if (aAssetPath != null && aPropertyName == "CurrentModel")
+			if (lPreviewImageDependency != null && aPropertyName == "CurrentModel")
 			{
-				IModelWithPreviewImage owner = aAssetPath.Parent as IModelWithPreviewImage;
+				IModelWithPreviewImage owner = lPreviewImageDependency.Parent as IModelWithPreviewImage;
 
 				if (owner != null)
 				{

@@ -209,12 +209,12 @@ namespace ZenreLio.General.ModelCustomization.Tools
                         }
                     }
 
-                    FeatureBlueprint traitOverride = aValue as FeatureBlueprint;
-                    if (traitOverride != null)
+                    FeatureBlueprint featureBlueprint = aValue as FeatureBlueprint;
+                    if (featureBlueprint != null)
                     {
                         if (treeAlive)
                         {
-                            bool isReferenced = (ReferencingCacheManager.GetReferencingModelGuids(traitOverride, ReferencingCache.ProviderTypes.Option).FirstOrDefault() != 0);
+                            bool isReferenced = (ReferencingCacheManager.GetReferencingModelGuids(featureBlueprint, ReferencingCache.ProviderTypes.Option).FirstOrDefault() != 0);
                             if (isReferenced && Custodians.Instance.GlobalMode == 0)
                             {
                                 if (StringPropertyCache[DeleteFeatureConfirmationResult] == null)
@@ -232,7 +232,7 @@ namespace ZenreLio.General.ModelCustomization.Tools
 
                                 if (StringPropertyCache[DeleteFeatureConfirmationResult] != "True")
                                 {
-                                    HierarchicalModelHelper.InvokeIgnoreUnchaining(traitOverride);
+                                    HierarchicalModelHelper.InvokeIgnoreUnchaining(featureBlueprint);
 
                                     return CustodianResult.Skip;
                                 }
