@@ -81,6 +81,7 @@ namespace ZenreLio.Tests.ZalreZo
       Assert.Equal(Encoding.UTF8.GetBytes("Grüße\n"), File.ReadAllBytes(lDir + "t.txt"));
       Assert.Equal("Grüße\n", FileUtils.LoadTextFile(lDir + "t.txt"));
       Assert.Null(FileUtils.LoadTextFile(lDir + "missing.txt"));
+      Assert.Throws<DirectoryNotFoundException>(() => FileUtils.SaveTextFile("x", lDir + "no/such/t.txt"));
 
       byte[] lData = Enumerable.Range(0, 10).Select(i => (byte)i).ToArray();
       Assert.True(FileUtils.WriteBufferToFile(lData, lDir + "b.bin"));

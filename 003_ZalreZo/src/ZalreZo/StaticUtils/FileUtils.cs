@@ -980,6 +980,7 @@ namespace ZalreZo.StaticUtils
             catch (IOException ioe)
             {
                 Console.WriteLine("FileUtils.SaveTextFile() - " + ioe);
+                throw;
             }
         }
 

@@ -40,11 +40,13 @@ namespace Elravo.ModelFramework.VersionConverters
             // custodian
             if (lPin != null)
             {
-                DebugUtils.DoGracefully(() =>
+                if (DebugUtils.DoGracefully(() =>
                 {
                     ScriptingManager.Instance.StoreScript(lPin, lPin.DisplayName);
-                });
-                lPin.DisplayName = string.Empty;
+                }))
+                {
+                    lPin.DisplayName = string.Empty;
+                }
             }
 
             // return conversion action logging
